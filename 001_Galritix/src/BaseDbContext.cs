@@ -13,6 +13,24 @@ namespace Galritix
         public readonly Logic<object> Object = new Logic<object>();
 
         /// <summary>
+        /// 数据库连接字符串(即Object的连接字符串)
+        /// </summary>
+        public string ConnectionString
+        {
+            get { return this.Object.ConnectionString; }
+            set { this.Object.ConnectionString = value; }
+        }
+
+        /// <summary>
+        /// 数据库类型(即Object的数据库类型)
+        /// </summary>
+        public DatabaseType DatabaseType
+        {
+            get { return this.Object.DatabaseType; }
+            set { this.Object.DatabaseType = value; }
+        }
+
+        /// <summary>
         /// 默认构造方法
         /// </summary>
         public BaseDbContext()

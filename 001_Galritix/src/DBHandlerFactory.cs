@@ -26,15 +26,16 @@ namespace Galritix
         {
             String connectionString = "";
 
-            // With NO the name is looked up in connectionStrings; otherwise it is an appSettings
-            // key. A missing connectionStrings name throws a NullReferenceException here.
+            // With NO the name is looked up in connectionStrings; otherwise an appSettings key is
+            // resolved, and any other value is used as the connection string itself. A missing
+            // connectionStrings name throws a NullReferenceException here.
             if (databaseType == DatabaseType.NO)
             {
                 connectionString = ConfigurationManager.ConnectionStrings[conection].ConnectionString;
             }
             else
             {
-                connectionString = ConfigurationManager.AppSettings[conection];
+                connectionString = ConfigurationManager.AppSettings[conection] ?? conection;
             }
 
             // NO and Oracle fall through and return null, so with NO the lookup above has no
@@ -61,8 +62,7 @@ namespace Galritix
         /// <returns></returns>
         public static DBHandler<T> GetHandler<T>(string connectionString, DatabaseType databaseType, DbTransaction dbTransaction)
         {
-            // Unlike the overload above, a non-NO type uses the argument itself as the connection
-            // string, not as an appSettings key.
+            // A non-NO type uses the argument itself as the connection string.
             if (databaseType == DatabaseType.NO)
             {
                 connectionString = ConfigurationManager.ConnectionStrings[connectionString].ConnectionString;

@@ -84,7 +84,7 @@ namespace Galritix
                 case "System.String":
                     return MySqlDbType.String;
                 case "System.DateTime":
-                    return MySqlDbType.String;
+                    return MySqlDbType.DateTime;
                 case "System.Double":
                     return MySqlDbType.Double;
                 case "System.Guid":

@@ -15,6 +15,7 @@ namespace Galritix.Sqlite
         public Manager(String connectionString, DatabaseType databaseType)
             : base(databaseType)
         { 
+            _SqliteHelper.ConnectionString = connectionString;
         }
           
         public override ExecuteResult CreateDB(String connectionString, String dbname)
