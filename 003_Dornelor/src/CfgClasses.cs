@@ -7,7 +7,7 @@ namespace Dornelor
     /// </summary>
     public class Cfg_Row
     {
-        public List<Cfg_Field> FieldList { get; set; }
+        public List<Cfg_Field> FieldList { get; set; } = new List<Cfg_Field>();
     }
 
     /// <summary>

@@ -54,13 +54,16 @@ namespace Dornelor
             {
                 args = new object[] { null };
             }
+            // 未传的参数须为可选参数,取其默认值
             MethodInfo mi = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length >= args.Length
+                    && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));
             if (mi == null)
             {
                 throw new MissingMethodException(target.GetType().FullName, methodName);
             }
-            return mi.Invoke(target, args);
+            object[] values = mi.GetParameters().Select((p, i) => i < args.Length ? args[i] : p.DefaultValue).ToArray();
+            return mi.Invoke(target, values);
         }
     }
 }

@@ -9,6 +9,16 @@ namespace Model
     public class Plan
     {
         /// <summary>
+        /// 计划状态(PLANSTATUS的取值)
+        /// </summary>
+        public enum Status
+        {
+            NotStart = 1,
+            Doing = 2,
+            Over = 3
+        }
+
+        /// <summary>
         /// ID
         /// </summary>
         [DbKey]
@@ -80,7 +90,7 @@ namespace Model
         public string PLANTYPE { set; get; }
 
         /// <summary>
-        /// 状态 0:未开始 1:进行中 2:已完成
+        /// 状态 1:未开始 2:进行中 3:已完成(见Status)
         /// </summary>
         public int? PLANSTATUS { set; get; }
 
