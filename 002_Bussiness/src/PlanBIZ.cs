@@ -25,11 +25,12 @@ namespace Bussiness
         private const string TodayTodo = "(PLANSTATUS is null or PLANSTATUS<>3) and (substr(STARTTIME,1,10)=@today or substr(ENDTIME,1,10)=@today)";
 
         /// <summary>
-        /// 排序:0添加时间 1状态 2优先级 3开始时间 4结束时间 5编辑时间
+        /// 排序:0添加时间 1状态 2优先级 3开始时间 4结束时间 5编辑时间,未填的排在最后
         /// </summary>
         private static readonly string[] OrderClauses =
         {
-            "ADDTIME desc", "PLANSTATUS asc", "PRIORIRY_CODE asc", "STARTTIME asc", "ENDTIME asc", "EDITTIME desc"
+            "ADDTIME desc", "PLANSTATUS asc", "PRIORIRY_CODE is null, PRIORIRY_CODE asc",
+            "ifnull(STARTTIME,'')='', STARTTIME asc", "ifnull(ENDTIME,'')='', ENDTIME asc", "EDITTIME desc"
         };
 
         /// <summary>
