@@ -71,7 +71,10 @@ namespace melnerex
             
             // Example: running from D:\Apps\oktodo\ gives "D:" once the trailing backslash is
             // trimmed. Data then lives in D:\oktodo_data\oktodo.db and the copy in D:\oktodo_bak.
-            string disk = Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory).TrimEnd('\\');
+            // Under Mono on Linux the root is "/"; trimming '/' too gives "", so the paths below
+            // are "\oktodo_data" and "\oktodo_bak", which MONO_IOMAP=all maps to /oktodo_data and
+            // /oktodo_bak ("/" + "\x" would map to "//x", refused as a UNC path).
+            string disk = Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory).TrimEnd('\\', '/');
             string DbFileDir = disk + "\\oktodo_data";
             string DbBakDir = disk + "\\oktodo_bak";
             string DbFileName = "oktodo.db";
