@@ -1361,7 +1361,16 @@ namespace melnerex
 
         public void Navigate(string url)
         {
-            System.Diagnostics.Process.Start(url);
+            // Under Mono on Linux, Process.Start(url) finds xdg-open but never runs it and throws
+            // "Cannot find the specified file", so the page is handed to xdg-open directly there.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                System.Diagnostics.Process.Start("xdg-open", "\"" + url + "\"");
+            }
+            else
+            {
+                System.Diagnostics.Process.Start(url);
+            }
         }
 
         
