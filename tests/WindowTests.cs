@@ -52,7 +52,7 @@ namespace Tests
         /// <summary>A fresh program database (the shipped template), filled by seed, fresh global state, then a new window.</summary>
         public static Win Start(Action seed = null)
         {
-            string db = Path.Combine(Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory), "oktodo_data", "oktodo.db");
+            string db = BaseBIZ.DbFile;
             Directory.CreateDirectory(Path.GetDirectoryName(db));
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dll", "template.db"), db, true);
             Global.user = null;

@@ -14,7 +14,9 @@ namespace Bussiness
         /// <summary>
         /// 本地数据库,即FrmSetting.InitDB准备的程序所在盘根目录下oktodo_data\oktodo.db
         /// </summary>
-        public static readonly string DbConnectionString = "Data Source=" + Path.Combine(Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory), "oktodo_data", "oktodo.db") + ";Version=3";
+        public static readonly string DbFile = Path.Combine(Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory), "oktodo_data", "oktodo.db");
+
+        public static readonly string DbConnectionString = "Data Source=" + DbFile + ";Version=3";
 
         private static readonly object LogLock = new object();
 
