@@ -429,7 +429,7 @@ namespace Tests
         [Fact]
         public void UploadFromTheCardMenuAndAfterSend()
         {
-            Win w = Win.StartLoggedIn(() => Win.Add(Win.P("待上报")));
+            Win w = Win.StartLoggedIn(() => { Win.Add(Win.P("待上报")); Win.Add(Win.P("未点的")); });
             w.ClickCard("待上报", MouseButtons.Right);
             w.Click("上报ToolStripMenuItem");
             w.Ui(() => w.Keyword.Text = "发送即上报");
@@ -439,6 +439,8 @@ namespace Tests
             string cloud = SyncBIZ.SyncCloudToPC("plan", null);
             Assert.Contains(Win.Stored("待上报").PLANGUID, cloud);
             Assert.Contains(Win.Stored("发送即上报").PLANGUID, cloud);
+            Assert.Equal(0, Win.Stored("未点的").SYNC_FLAG);
+            Assert.DoesNotContain(Win.Stored("未点的").PLANGUID, cloud);
         }
 
         [Fact]

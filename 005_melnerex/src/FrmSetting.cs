@@ -1575,8 +1575,8 @@ namespace melnerex
                 this.Focus();
                 return;
             }
-            // Uses the ID that the list view's right click left in the menu's Tag.
-            StartSyncPCToCloudTHD(ConvertExt.ToInt(cmsListViewItem.Tag));
+            // Uploads the plan whose card was right-clicked (markLabel_Click keeps its ID).
+            StartSyncPCToCloudTHD(_currDataID);
         }
 
         private void todolist_MouseDown(object sender, MouseEventArgs e)
