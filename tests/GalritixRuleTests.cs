@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Dornelor;
 using Galritix;
 using Model;
@@ -23,6 +25,8 @@ namespace Tests
             Assert.Equal("PLANTYPE=@PLANTYPE and PLANSTATUS=@PLANSTATUS and (PLANNAME like @PLANNAME or  CONTENT2 like @CONTENT2)", h.BuildWhere(example));
             Assert.Equal(new[] { "PLANNAME", "CONTENT2", "PLANTYPE", "PLANSTATUS" }, h.BuildParams(example).Keys.Cast<string>().ToArray());
             Assert.Equal("ID=@ID", h.BuildWhere(new Plan { ID = 7 }));
+            Assert.Equal("ID=@ID", h.BuildWhere(new Plan { ID = 3000000000 }));
+            Assert.Equal(3000000000L, h.BuildParams(new Plan { ID = 3000000000 })["ID"]);
             Assert.Equal(string.Empty, h.BuildWhere(null));
             Assert.Null(h.BuildParams(null));
         }
@@ -37,6 +41,8 @@ namespace Tests
             NHashtable lite = Handler(DatabaseType.SQLite).CreateContentValues(new Plan { ADDTIME = new DateTime(2026, 3, 4, 5, 6, 7) });
             Assert.Equal("2026-03-04 05:06:07", lite["ADDTIME"]);
             Assert.Equal(string.Empty, lite["EDITTIME"]);
+            Assert.Equal(3000000000L, Handler(DatabaseType.Mysql).CreateContentValues(new Plan { ID = 3000000000 })["ID"]);
+            Assert.Equal(3000000000L, Handler(DatabaseType.SQLite).CreateContentValues(new Plan { ID = 3000000000 })["ID"]);
         }
 
         [Fact]
@@ -50,6 +56,7 @@ namespace Tests
             dr["PID"] = 3L;
             dr["STARTTIME"] = "2026-05-06 07:08:09";
             dr["ENDTIME"] = "";
+            dr["ISLABEL"] = true;
             Plan p0 = Handler(DatabaseType.SQLite).Fetch(dr);
             Assert.Equal(12L, p0.ID);
             Assert.Equal(3, p0.PID);
@@ -57,7 +64,37 @@ namespace Tests
             Assert.Null(p0.ENDTIME);
             Assert.Equal(string.Empty, p0.PLANNAME);
             Assert.Null(p0.PLANSTATUS);
+            Assert.Equal(1, p0.ISLABEL);
             Assert.Null(Handler(DatabaseType.SQLite).Fetch((DataRow)null));
+
+            DataTable blobs = new DataTable();
+            blobs.Columns.Add("DATA", typeof(byte[]));
+            blobs.Rows.Add(new object[] { new byte[] { 1, 2 } });
+            Assert.Equal(new byte[] { 1, 2 }, DBHandlerFactory.GetHandler<Affix>("Data Source=unused", DatabaseType.SQLite).Fetch(blobs.Rows[0]).DATA);
+        }
+
+        public class Affix
+        {
+            public byte[] DATA { get; set; }
+        }
+
+        [Fact]
+        public void CatalogueTypesMapToCSharpTypesThatHoldTheValues()
+        {
+            Assert.Equal("long", TypeConvert.GetSqlserverCSharpType("bigint"));
+            Assert.Equal("bool", TypeConvert.GetSqlserverCSharpType("bit"));
+            Assert.Equal("System.Byte[]", TypeConvert.GetSqlserverCSharpType("timestamp"));
+            Assert.Equal("byte[]", TypeConvert.GetOracleCSharpType("raw"));
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("1.5", TypeConvert.GetRealVal(1.5));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

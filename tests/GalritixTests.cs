@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.CodeDom.Compiler;
+using System.Data.Common;
+using System.Data.SQLite;
 using System.IO;
 using Microsoft.CSharp;
 using System.Linq;
 using Dornelor;
 using Galritix;
 using Model;
+using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace Tests
@@ -17,6 +20,15 @@ namespace Tests
         protected abstract Logic<Plan> PlanLogic();
         protected abstract string DbName { get; }
         protected abstract DbInfo Info();
+        protected abstract DbConnection NewConnection();
+        protected abstract string OtherConnectionString();
+
+        public class Reading
+        {
+            [DbKey("", true)]
+            public long READINGID { get; set; }
+            public double? VALUE { get; set; }
+        }
 
         [Fact]
         public void MapperGeneratesCompilableClassesForTheSchema()
@@ -100,6 +112,68 @@ namespace Tests
             Assert.Equal("买菜", plans.FetchList().Single().PLANNAME);
             Assert.False(plans.ExecuteSQLWithResult("select * from NoSuchTable").Success);
         }
+
+        [Fact]
+        public void WorkHandedATransactionRollsBackWithIt()
+        {
+            Logic<Plan> plans = PlanLogic();
+            plans.ExecuteSQLWithResult("drop table if exists Plan");
+            plans.CreateTable();
+            using (DbConnection conn = NewConnection())
+            {
+                conn.Open();
+                DbTransaction tx = conn.BeginTransaction();
+                ExecuteResult added = plans.InsertWithTrans(new Plan { PLANNAME = "撤销" }, tx);
+                Assert.True(added.Success && added.ID > 0, added.ResultString);
+                Assert.True(plans.ExecuteSQLWithTrans("update Plan set PLANSTATUS=2", tx).Success);
+                tx.Rollback();
+            }
+            Assert.Empty(plans.FetchList());
+        }
+
+        [Fact]
+        public void HandlerKeepsItsTableAndDatabaseAfterOtherCalls()
+        {
+            Logic<Plan> plans = PlanLogic();
+            plans.ExecuteSQLWithResult("drop table if exists Plan");
+            plans.ExecuteSQLWithResult("drop table if exists Other");
+            plans.CreateTable();
+            Assert.True(plans.CreateTable("Other").Success);
+            DBHandler<Plan> handler = DBHandlerFactory.GetHandler<Plan>(plans.ConnectionString, plans.DatabaseType);
+            Assert.Empty(handler.GetDataTable(new PagedQuery { TableName = "Other", PageIndex = 1, PageSize = 10, SortClause = "ID" }).Rows);
+            Assert.True(handler.ExecuteSQLWithConn(OtherConnectionString(), "select 1").Success);
+            ExecuteResult added = handler.Insert(new Plan { PLANNAME = "原表" });
+            Assert.True(added.Success, added.ResultString);
+            Assert.Equal("原表", plans.FetchList().Single().PLANNAME);
+        }
+
+        [Fact]
+        public void EntityWithItsOwnKeyKeepsFractionsAndIsDeletedByThatKey()
+        {
+            Logic<Plan> plans = PlanLogic();
+            Logic<Reading> readings = new Logic<Reading> { ConnectionString = plans.ConnectionString, DatabaseType = plans.DatabaseType };
+            readings.ExecuteSQLWithResult("drop table if exists Reading");
+            Assert.True(readings.CreateTable().Success);
+            Assert.True(readings.Insert(new Reading { READINGID = 7, VALUE = 1.25 }).Success);
+            Assert.Equal(1.25, readings.Fetch(7).VALUE);
+            Assert.True(readings.Delete(7).Success);
+            Assert.Empty(readings.FetchList());
+        }
+
+        [Fact]
+        public void BizFlowViewGivesRecordsWithoutFlowTheFlowCode()
+        {
+            Logic<Plan> plans = PlanLogic();
+            plans.ExecuteSQLWithResult("drop view if exists PlanFlow");
+            plans.ExecuteSQLWithResult("drop table if exists WF_Current");
+            plans.ExecuteSQLWithResult("drop table if exists Plan");
+            plans.CreateTable();
+            plans.ExecuteSQLWithResult("create table WF_Current(FlowCode varchar(50), BizRecordId int, BizRecordState int, BizRecordState_Text varchar(200), CurrentNodeLevel int, ActorId int, ActorName varchar(50), BizRecordGuid varchar(50))");
+            plans.Insert(new Plan { PLANNAME = "审批" });
+            ExecuteResult view = plans.CreateBizFlowView("F1", "PlanFlow", "ID", "select * from Plan");
+            Assert.True(view.Success, view.ResultString);
+            Assert.Equal("F1", plans.FetchDataTable("select FlowCode from PlanFlow").Rows[0][0]);
+        }
     }
 
     public class SqliteDbJobTests : DbJobTests
@@ -121,6 +195,14 @@ namespace Tests
         {
             return new Callano_DbContext("Data Source=" + _file + ";Version=3").Plan;
         }
+        protected override DbConnection NewConnection()
+        {
+            return new SQLiteConnection("Data Source=" + _file + ";Version=3");
+        }
+        protected override string OtherConnectionString()
+        {
+            return "Data Source=" + NewDbFile() + ";Version=3";
+        }
     }
 
     public class MariaDbJobTests : DbJobTests
@@ -141,6 +223,14 @@ namespace Tests
             BaseDbContext context = new BaseDbContext(ConnectionString);
             context.DatabaseType = DatabaseType.Mysql;
             return context.FetchDbLogic<Plan>();
+        }
+        protected override DbConnection NewConnection()
+        {
+            return new MySqlConnection(ConnectionString);
+        }
+        protected override string OtherConnectionString()
+        {
+            return new MySqlConnectionStringBuilder(ConnectionString) { Database = "information_schema" }.ConnectionString;
         }
     }
 }

@@ -329,15 +329,14 @@ namespace Galritix
                     if (value != null)
                     {
                         // The type test is a substring check on the lower-case type name, so
-                        // Nullable<int>, Int64 and UInt32 all match "int". Convert.ToInt32 throws
-                        // for an Int64 value outside the int range.
+                        // Nullable<int>, Int64 and UInt32 all match "int"; only an Int32 value
+                        // can equal the marker.
                         if (properyType.IndexOf("int") > -1)
                         {
-                            int iTmp = Convert.ToInt32(value);
                             // MinValue acts as an "unset" marker: the key is still added, but with
                             // a null value. For example, an int set to int.MinValue is sent as
                             // NULL.
-                            if (iTmp == int.MinValue)
+                            if (value.Equals(int.MinValue))
                             {
                                 value = null;
                             }
@@ -412,10 +411,9 @@ namespace Galritix
                     {
                         if (strType.IndexOf("System.String") == -1)
                         {
-                            // A zero numeric key counts as "not set" and is skipped.
-                            // Convert.ToInt32 throws for a key above the int range, and also for a
-                            // non-integer key such as a Guid.
-                            if (Convert.ToInt32(value.ToString()) == 0)
+                            // A key holding its type's default (0, Guid.Empty) counts as "not set"
+                            // and is skipped; any other key value, a Guid too, is matched exactly.
+                            if (value.Equals(Activator.CreateInstance(value.GetType())))
                                 continue;
                         }
                     }
@@ -444,7 +442,7 @@ namespace Galritix
                             }
                         }
                     }
-                    else if (strType.IndexOf("Int") > -1)
+                    else if (strType.IndexOf("Int") > -1 || IsPrimaryKey(proper.Name))
                     {
                         // -10000 is the sentinel for "don't filter on this number". Because it is
                         // compared as text, a decimal -10000.0 does not match it.
@@ -507,7 +505,7 @@ namespace Galritix
                     {
                         if (strType.IndexOf("System.String") == -1)
                         {
-                            if (Convert.ToInt32(value.ToString()) == 0)
+                            if (value.Equals(Activator.CreateInstance(value.GetType())))
                                 continue;
                         }
                     }
@@ -519,7 +517,7 @@ namespace Galritix
                             ht.Add(proper.Name, value);
                         }
                     }
-                    else if (strType.IndexOf("Int") > -1)
+                    else if (strType.IndexOf("Int") > -1 || IsPrimaryKey(proper.Name))
                     {
                         if (!value.ToString().Equals("-10000"))
                         {
@@ -549,13 +547,13 @@ namespace Galritix
             {
                 Type objType = typeof(T);
                 // The instance is created only so that a type with no public parameterless
-                // constructor fails here. Any failure is swallowed and null is returned, so
-                // callers that loop over the result will then throw a NullReferenceException.
+                // constructor fails here, and that failure reaches the caller.
                 object o = Activator.CreateInstance(objType);
                 propers = objType.GetProperties(BindingFlags.Public | BindingFlags.Instance);
             }
             catch (Exception)
             {
+                throw;
             }
             return propers;
         }
@@ -915,16 +913,15 @@ namespace Galritix
                     proper.SetValue(tmpObj, Convert.ToInt64(value.ToString()), null);
                     continue;
                 }
-                // This compares against lower-case "system.boolean", while GetType().ToString()
-                // returns "System.Boolean", so the branch is never taken.
-                if (value.GetType().ToString().Equals("system.boolean"))
+                // A bit column read into an int property becomes 1 or 0.
+                if (value.GetType().ToString().Equals("System.Boolean") && properType.IndexOf("System.Int32") > -1)
                 {
-                    value = value.ToString().Equals("true") ? 1 : 0;
+                    value = value.Equals(true) ? 1 : 0;
                     proper.SetValue(tmpObj, value, null);
                     continue;
                 }
-                // Byte arrays are read only into properties whose type is named Image; any other
-                // byte[] property is left unset.
+                // Byte arrays are read into properties whose type is named Image as an image, and
+                // into byte[] properties as they are; any other property is left unset.
                 if (value.GetType().ToString().ToLower().Equals("system.byte[]"))
                 {
                     if (proper.PropertyType.Name.ToLower().Equals("image"))
@@ -933,6 +930,10 @@ namespace Galritix
                         bytes = (byte[])value;
                         System.IO.MemoryStream ms = new System.IO.MemoryStream(bytes);
                         value = System.Drawing.Image.FromStream(ms);
+                        proper.SetValue(tmpObj, value, null);
+                    }
+                    else if (proper.PropertyType == typeof(byte[]))
+                    {
                         proper.SetValue(tmpObj, value, null);
                     }
                     continue;
@@ -1010,6 +1011,10 @@ namespace Galritix
         public virtual ExecuteResult WriteToDb(T t)
         {
             T tmpObj;
+            if (_KeyProper == null)
+            {
+                return new ExecuteResult() { ResultString = "未找到主键！", Success = false };
+            }
             // The update path requires that the key is not a numeric 0 on an existing row, because
             // FetchByKey throws in that case.
             tmpObj = FetchByKey(t);
@@ -1034,8 +1039,7 @@ namespace Galritix
                         // column to NULL on update.
                         if (properyType.IndexOf("int") > -1)
                         {
-                            int iTmp = Convert.ToInt32(objNew);
-                            if (iTmp == int.MinValue)
+                            if (objNew.Equals(int.MinValue))
                             {
                                 objExist = null;
                             }

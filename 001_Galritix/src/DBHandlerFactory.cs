@@ -68,15 +68,14 @@ namespace Galritix
                 connectionString = ConfigurationManager.ConnectionStrings[connectionString].ConnectionString;
             }
 
-            // Only SqlServer receives the transaction; the other backends are built without it and
-            // run outside it.
+            // Every backend receives the transaction and runs its statements inside it.
             switch (databaseType)
             {
-                case DatabaseType.Mysql: return new Galritix.Mysql.Manager<T>(connectionString, databaseType);
-                case DatabaseType.SQLite: return new Galritix.Sqlite.Manager<T>(connectionString, databaseType);
+                case DatabaseType.Mysql: return new Galritix.Mysql.Manager<T>(connectionString, databaseType, dbTransaction);
+                case DatabaseType.SQLite: return new Galritix.Sqlite.Manager<T>(connectionString, databaseType, dbTransaction);
                 case DatabaseType.SqlServer: return new Galritix.SqlServer.Manager<T>(connectionString, databaseType, dbTransaction);
                 case DatabaseType.ODBC: return null;
-                case DatabaseType.OLEDB: return new Galritix.Access.Manager<T>(connectionString, databaseType);
+                case DatabaseType.OLEDB: return new Galritix.Access.Manager<T>(connectionString, databaseType, dbTransaction);
             }
 
             return null;

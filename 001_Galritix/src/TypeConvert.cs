@@ -179,13 +179,13 @@ namespace Galritix
                     csharptype = "string";
                     break;
                 case "bigint":
-                    csharptype = "int";
+                    csharptype = "long";
                     break;
                 case "binary":
                     csharptype = "System.Byte[]";
                     break;
                 case "bit":
-                    csharptype = "boolean";
+                    csharptype = "bool";
                     break;
                 case "char":
                     csharptype = "string";
@@ -230,7 +230,7 @@ namespace Galritix
                     csharptype = "System.Decimal";
                     break;
                 case "timestamp":
-                    csharptype = "DateTime";
+                    csharptype = "System.Byte[]";
                     break;
                 case "tinyint":
                     csharptype = "System.Byte";
@@ -302,7 +302,7 @@ namespace Galritix
                     csharptype = "string";
                     break;
                 case "raw":
-                    csharptype = "string";
+                    csharptype = "byte[]";
                     break;
                 case "long":
                     csharptype = "string";
@@ -364,7 +364,7 @@ namespace Galritix
 
                 if (dbType == DbType.Int32 || dbType == DbType.Double)
                 {
-                    return valObj.ToString();
+                    return Convert.ToString(valObj, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                     return "'" + valObj.ToString().Replace("'", "''") + "'";

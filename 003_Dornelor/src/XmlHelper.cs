@@ -194,15 +194,15 @@ namespace Dornelor
             doc.Load(xmlpath);
 
             XmlNodeList nodeList = doc.SelectNodes("//" + nodeName);
-            foreach (XmlNode node in nodeList)
+            foreach (XmlNode node in nodeList.Cast<XmlNode>().ToList())
             {
                 string key = node.Attributes[keyName].Value;
                 if (key.Equals(keyText))
                 {
                     try
                     {
-                        // Removing a node during the foreach loop is allowed because SelectNodes
-                        // is evaluated before the loop starts. Every node with the matching key is
+                        // The loop runs over a copy of the lazily evaluated node list, so removing
+                        // a node does not end it early. Every node with the matching key is
                         // removed.
                         node.ParentNode.RemoveChild(node);
                     }

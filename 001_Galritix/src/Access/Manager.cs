@@ -15,6 +15,12 @@ namespace Galritix.Access
         {
             _OleDbHelper.ConnectionString = connectionString;
         }
+        public Manager(string connectionString, DatabaseType databaseType, System.Data.Common.DbTransaction dbTransaction)
+            : base(databaseType, dbTransaction)
+        {
+            _OleDbHelper.ConnectionString = connectionString;
+            _OleDbHelper.Transaction = (OleDbTransaction)dbTransaction;
+        }
         private OleDbHelper _OleDbHelper = new OleDbHelper();
 
         #region 获取表、字段集合
@@ -26,15 +32,15 @@ namespace Galritix.Access
         public override List<TableClass> GetDbTableList(string dbname)
         {
             List<TableClass> tbList = new List<TableClass>();
-            string sqlstr = "select table_name,table_comment from information_schema.tables where table_schema=@dbname";
-            NHashtable ht = new NHashtable();
-            ht.Add("dbname", dbname);
-            DataTable tblList = GetDataTable(sqlstr, ht);
+            //Access没有information_schema,表清单取自OLEDB架构
+            _OleDbHelper.Open();
+            DataTable tblList = _OleDbHelper.MyConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });
+            _OleDbHelper.Close();
             foreach (DataRow tblRow in tblList.Rows)
             {
                 TableClass tableclass = new TableClass();
-                tableclass.TableName = tblRow["table_name"].ToString();
-                tableclass.TableCNName = tblRow["table_comment"].ToString();
+                tableclass.TableName = tblRow["TABLE_NAME"].ToString();
+                tableclass.TableCNName = tblRow["DESCRIPTION"].ToString();
                 tbList.Add(tableclass);
             }
             return tbList;
@@ -50,6 +56,7 @@ namespace Galritix.Access
             DataTable dt = GetOleDbSchemaTable(tblname);
             DataRow[] drs = dt.Select("TABLE_NAME='" + (tblname ?? string.Empty).Replace("'", "''") + "'", "ORDINAL_POSITION");
             DataTable dtPri = _OleDbHelper.MyConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new string[] { null, null, tblname });
+            _OleDbHelper.Close();
             List<FieldClass> fdList = new List<FieldClass>();
             foreach (DataRow dr in drs)
             {
@@ -70,6 +77,7 @@ namespace Galritix.Access
         }
         public DataTable GetOleDbSchemaTable(string tableName)
         {
+            _OleDbHelper.Open();
             DataTable dt = _OleDbHelper.MyConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[] { null, null, tableName, null });
             return dt;
         }
@@ -154,8 +162,7 @@ namespace Galritix.Access
             result.Sql = sql;
             try
             {
-                _OleDbHelper.ConnectionString = conn;
-                _OleDbHelper.ExecuteSQL(sql);
+                new OleDbHelper { ConnectionString = conn }.ExecuteSQL(sql);
             }
             catch (Exception ex)
             {
@@ -213,7 +220,7 @@ namespace Galritix.Access
         /// <returns></returns>
         public override object GetDataObject(string sql, NHashtable ht)
         {
-            OleDbDataReader rs;
+            OleDbDataReader rs = null;
             OleDbParameter[] param = GetDbParameterArray(ht);
             try
             {
@@ -221,13 +228,17 @@ namespace Galritix.Access
                 if (rs.Read())
                 {
                     object o = rs[0];
-                    rs.Close();
                     return o;
                 }
             }
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                if (rs != null) rs.Close();
+                _OleDbHelper.Close();
             }
             return 0;
         }
@@ -337,6 +348,7 @@ namespace Galritix.Access
             {
                 result = this.ExecuteSQLWithResult(sql, ht);
                 result.IsAdd = true;
+                result.Sql = realSql;
             }
             catch (Exception ex)
             {
@@ -454,6 +466,7 @@ namespace Galritix.Access
             {
                 result = this.ExecuteSQLWithResult(sql, ht);
                 result.IsAdd = false;
+                result.Sql = realSql;
             }
             catch (Exception ex)
             {

@@ -33,6 +33,11 @@ namespace Galritix.Access
             set { _connectionString = value; }
         }
 
+        /// <summary>
+        /// 调用方持有的事务;设置后命令在其连接上执行,连接不由本类关闭
+        /// </summary>
+        public OleDbTransaction Transaction { get; set; }
+
 
         //数据库操作函数
         /// <summary>
@@ -42,7 +47,7 @@ namespace Galritix.Access
         {
             if (myConnection == null)
             {
-                myConnection = new OleDbConnection(ConnectionString);
+                myConnection = Transaction == null ? new OleDbConnection(ConnectionString) : Transaction.Connection;
             }
             if (myConnection.State == ConnectionState.Closed)
             {
@@ -65,7 +70,7 @@ namespace Galritix.Access
         /// </summary>
         public void Close()
         {
-            if (myConnection != null)
+            if (myConnection != null && Transaction == null)
             {
                 if (myConnection.State == ConnectionState.Open)
                 {
@@ -143,7 +148,7 @@ namespace Galritix.Access
             OleDbCommand sqlCommand = CreateOleDbCommand(sql, null);
             try
             {
-                dataReader = sqlCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                dataReader = sqlCommand.ExecuteReader(Transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default);
             }
             catch (Exception e)
             {
@@ -162,7 +167,7 @@ namespace Galritix.Access
             OleDbCommand sqlCommand = CreateOleDbCommand(sql, prams);
             try
             {
-                dataReader = sqlCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                dataReader = sqlCommand.ExecuteReader(Transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default);
             }
             catch (Exception e)
             {
@@ -227,7 +232,7 @@ namespace Galritix.Access
         private OleDbCommand CreateOleDbCommand(string sql, OleDbParameter[] prams)
         {
             Open();
-            OleDbCommand sqlCommand = new OleDbCommand(sql, myConnection);
+            OleDbCommand sqlCommand = new OleDbCommand(sql, myConnection, Transaction);
             if (prams != null)
             {
                 foreach (OleDbParameter parameter in prams)
@@ -242,7 +247,7 @@ namespace Galritix.Access
         private OleDbDataAdapter CreateOleDbDataAdapter(string sql, OleDbParameter[] prams)
         {
             Open();
-            OleDbDataAdapter sqlDataAdapter = new OleDbDataAdapter(sql, myConnection);
+            OleDbDataAdapter sqlDataAdapter = new OleDbDataAdapter(new OleDbCommand(sql, myConnection, Transaction));
             if (prams != null)
             {
                 foreach (OleDbParameter parameter in prams)

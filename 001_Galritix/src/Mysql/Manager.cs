@@ -19,6 +19,12 @@ namespace Galritix.Mysql
             _MysqlHelper.ConnectionString = connectionString;
         }
 
+        public Manager(string connectionString, DatabaseType databaseType, System.Data.Common.DbTransaction dbTransaction)
+            : base(databaseType, dbTransaction)
+        {
+            _MysqlHelper.ConnectionString = connectionString;
+        }
+
         public override ExecuteResult CreateDB(string connectionString, string dbname)
         {
             ExecuteResult result = new ExecuteResult();
@@ -177,7 +183,7 @@ namespace Galritix.Mysql
                         strDbtype = " DATE";
                         break;
                     case "System.Double":
-                        strDbtype = " DECIMAL";
+                        strDbtype = " DOUBLE";
                         break;
 
                     case "System.Nullable`1[System.Int32]":
@@ -190,7 +196,7 @@ namespace Galritix.Mysql
                         strDbtype = " DATE";
                         break;
                     case "System.Nullable`1[System.Double]":
-                        strDbtype = " DECIMAL";
+                        strDbtype = " DOUBLE";
                         break;
                 }
 
@@ -341,7 +347,10 @@ namespace Galritix.Mysql
             result.Sql = sql;
             try
             {
-                _MysqlHelper.ExecuteNonQuery(CommandType.Text, sql, null);
+                if (_DbTransaction == null)
+                    _MysqlHelper.ExecuteNonQuery(CommandType.Text, sql, null);
+                else
+                    _MysqlHelper.ExecuteNonQuery((MySqlTransaction)_DbTransaction, CommandType.Text, sql, null);
             }
             catch (Exception ee)
             {
@@ -358,8 +367,7 @@ namespace Galritix.Mysql
             result.Sql = sql;
             try
             {
-                _MysqlHelper.ConnectionString = conn;
-                _MysqlHelper.ExecuteNonQuery(CommandType.Text, sql, null);
+                new MysqlHelper { ConnectionString = conn }.ExecuteNonQuery(CommandType.Text, sql, null);
             }
             catch (Exception ee)
             {
@@ -377,7 +385,9 @@ namespace Galritix.Mysql
             try
             {
                 MySqlParameter[] param = GetDbParameterArray(ht);
-                var count = _MysqlHelper.ExecuteNonQuery(CommandType.Text, sql, param);
+                var count = _DbTransaction == null
+                    ? _MysqlHelper.ExecuteNonQuery(CommandType.Text, sql, param)
+                    : _MysqlHelper.ExecuteNonQuery((MySqlTransaction)_DbTransaction, CommandType.Text, sql, param);
                 if (count > 0)
                 {
                     result.ID = (int)count;
@@ -452,7 +462,7 @@ namespace Galritix.Mysql
         public override DataTable GetDataTable(PagedQuery pagedQuery)
         {
             //如果设置了不同的表名，则表名处理
-            if (!string.IsNullOrEmpty(pagedQuery.TableName)) _TableName = pagedQuery.TableName;
+            var tableName = string.IsNullOrEmpty(pagedQuery.TableName) ? _TableName : pagedQuery.TableName;
 
         
             var sql = string.Empty;
@@ -462,7 +472,7 @@ namespace Galritix.Mysql
 
             if (!string.IsNullOrEmpty(pagedQuery.SortClause)) sortByClause = pagedQuery.SortClause;
             else sortByClause = pagedQuery.IdField;
-            sql = string.Format(@"select * from " + _TableName + " t " + wherelause + @" order by " + sortByClause +
+            sql = string.Format(@"select * from " + tableName + " t " + wherelause + @" order by " + sortByClause +
                                   @" limit {0},{1}", pagedQuery.PageSize*(pagedQuery.PageIndex - 1),
                                   pagedQuery.PageSize);
 
@@ -480,8 +490,8 @@ namespace Galritix.Mysql
 
         public override int GetCount(PagedQuery pagedQuery)
         {
-            if (!string.IsNullOrEmpty(pagedQuery.TableName)) _TableName = pagedQuery.TableName;
-            var sql = @"select Count(1) from " + _TableName + " t " +
+            var tableName = string.IsNullOrEmpty(pagedQuery.TableName) ? _TableName : pagedQuery.TableName;
+            var sql = @"select Count(1) from " + tableName + " t " +
                           (string.IsNullOrEmpty(pagedQuery.TMPWhereClause)
                                ? string.Empty
                                : " where " + pagedQuery.TMPWhereClause);
@@ -667,7 +677,7 @@ namespace Galritix.Mysql
 
         public override ExecuteResult Delete(long id)
         {
-            string sql = "Delete from " + _TableName + " Where ID = " + id;
+            string sql = "Delete from " + _TableName + " Where " + _KeyProper.Name + " = " + id;
             return ExecuteSQLWithResult(sql, null);
         }
 

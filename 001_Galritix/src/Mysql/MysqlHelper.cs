@@ -61,14 +61,15 @@ namespace Galritix.Mysql
             return val;
         }
 
-        public int ExecuteNonQuery(MySqlTransaction trans, CommandType cmdType, string cmdText,
+        public Int64 ExecuteNonQuery(MySqlTransaction trans, CommandType cmdType, string cmdText,
                                    params MySqlParameter[] commandParameters)
         {
             MySqlCommand cmd = new MySqlCommand();
             PrepareCommand(cmd, trans.Connection, trans, cmdType, cmdText, commandParameters);
             int val = cmd.ExecuteNonQuery();
+            var id = cmd.LastInsertedId;
             cmd.Parameters.Clear();
-            return val;
+            return id > 0 ? id : val;
         }
 
         public MySqlDataReader ExecuteReader(CommandType cmdType, string cmdText,
@@ -119,6 +120,10 @@ namespace Galritix.Mysql
             catch (Exception ee)
             {
                 throw ee;               
+            }
+            finally
+            {
+                conn.Close();
             }
         }
 

@@ -235,8 +235,11 @@ namespace Galritix.SqlServer
         /// <returns></returns>
         public override ExecuteResult ModifyTable(string oldTableName, string newTableName)
         {
-            string sql = "ALTER  TABLE " + oldTableName + " RENAME TO " + newTableName;
-            return ExecuteSQLWithResult(sql);
+            string sql = "EXEC sp_rename @oldTableName, @newTableName";
+            NHashtable ht = new NHashtable();
+            ht.Add("oldTableName", oldTableName);
+            ht.Add("newTableName", newTableName);
+            return ExecuteSQLWithResult(sql, ht);
         }
 
         /// <summary>
@@ -286,19 +289,27 @@ namespace Galritix.SqlServer
                 switch (p.PropertyType.ToString())
                 {
                     case "System.Int64":
-                        seg = "INT";
+                    case "System.Nullable`1[System.Int64]":
+                        seg = "BIGINT";
                         break;
                     case "System.Int32":
+                    case "System.Nullable`1[System.Int32]":
                         seg = "INT";
                         break;
                     case "System.String":
                         seg = "VARCHAR(200)";
                         break;
                     case "System.DateTime":
+                    case "System.Nullable`1[System.DateTime]":
                         seg = "DATETIME";
                         break;
                     case "System.Double":
-                        seg = "DECIMAL";
+                    case "System.Nullable`1[System.Double]":
+                        seg = "FLOAT";
+                        break;
+                    case "System.Boolean":
+                    case "System.Nullable`1[System.Boolean]":
+                        seg = "BIT";
                         break;
                     default:
                         break;
@@ -325,7 +336,7 @@ namespace Galritix.SqlServer
             ExecuteResult er = new ExecuteResult();
             string sql = string.Empty;
 
-            string viewSql = "CREATE OR REPLACE VIEW " + bizViewName + " AS select t.*,isnull(o.FlowCode,'" + EscapeLiteral(flowCode) + "') as FlowCode,isnull(o.BizRecordId,t." + primary + ") as BizRecordId,isnull(o.BizRecordState,1) as BizRecordState,isnull(o.BizRecordState_Text,'<span style=\"color:green\">未申报</span>') as BizRecordState_Text,isnull(o.CurrentNodeLevel,0) as CurrentNodeLevel,o.ActorId,o.ActorName from ( " + datasouceSQL + ") t ";
+            string viewSql = "CREATE OR ALTER VIEW " + bizViewName + " AS select t.*,isnull(o.FlowCode,'" + EscapeLiteral(flowCode) + "') as FlowCode,isnull(o.BizRecordId,t." + primary + ") as BizRecordId,isnull(o.BizRecordState,1) as BizRecordState,isnull(o.BizRecordState_Text,'<span style=\"color:green\">未申报</span>') as BizRecordState_Text,isnull(o.CurrentNodeLevel,0) as CurrentNodeLevel,o.ActorId,o.ActorName from ( " + datasouceSQL + ") t ";
             sql = viewSql + "left join (select * from WF_Current where FlowCode like '" + EscapeLiteral(flowCode) + "') o on t." + primary + "=o.BizRecordGuid";
 
             er = ExecuteSQLWithResult(sql);
@@ -421,7 +432,10 @@ namespace Galritix.SqlServer
             er.Sql = sql;
             try
             {
-                _SqlDbHelper.ExecuteSQL(sql);
+                if (_DbTransaction == null)
+                    _SqlDbHelper.ExecuteSQL(sql);
+                else
+                    _SqlDbHelper.ExcuteTransactionSQL(sql, null, _DbTransaction);
             }
             catch (Exception ex)
             {
@@ -443,8 +457,7 @@ namespace Galritix.SqlServer
             er.Sql = sql;
             try
             {
-                this._SqlDbHelper.ConnectionString = conn;
-                _SqlDbHelper.ExecuteSQL(sql);
+                new SqlDbHelper { ConnectionString = conn }.ExecuteSQL(sql);
             }
             catch (Exception ex)
             {
@@ -467,15 +480,16 @@ namespace Galritix.SqlServer
             try
             {
                 SqlParameter[] parameters = GetDbParameterArray(ht);
+                // 首列首行(插入语句以SELECT SCOPE_IDENTITY()结尾时即为新ID)
                 if (_DbTransaction == null)
                 {
-                    _SqlDbHelper.ExecuteSQL(sql, parameters);
+                    er.ID = ConvertHelper.ConvertToIntWithOutNull(_SqlDbHelper.GetSingle(sql, parameters));
                 }
                 else
                 {
                     er.DbTransaction = _DbTransaction;
                     er.DbConnection = _DbTransaction.Connection;
-                    _SqlDbHelper.ExcuteTransactionSQL(sql, parameters, _DbTransaction);
+                    er.ID = ConvertHelper.ConvertToIntWithOutNull(_SqlDbHelper.GetSingle(sql, parameters, _DbTransaction));
                 }
             }
             catch (Exception ex)
@@ -813,15 +827,10 @@ namespace Galritix.SqlServer
             try
             {
                 er.Success = true;
-                er = ExecuteSQLWithResult(sql, ht);
+                //新ID在同一批语句中以SCOPE_IDENTITY()取得,不会取到其他会话插入的ID
+                er = ExecuteSQLWithResult(sql + ";SELECT SCOPE_IDENTITY()", ht);
                 er.IsAdd = true;
                 er.Sql = sqlSimulating;
-
-                if (er.Success)
-                {
-                    object o = GetDataObject("SELECT ident_current('" + EscapeLiteral(tablename) + "')");
-                    er.ID = ConvertHelper.ConvertToIntWithOutNull(o);
-                }
 
             }
             catch (Exception ex)
@@ -983,7 +992,7 @@ namespace Galritix.SqlServer
         /// <param name="id">主键</param>
         public override ExecuteResult Delete(long id)
         {
-            string sql = "Delete from " + _TableName + " Where ID = " + id + "";
+            string sql = "Delete from " + _TableName + " Where " + _KeyProper.Name + " = " + id + "";
             return ExecuteSQLWithResult(sql, null);
         }
 

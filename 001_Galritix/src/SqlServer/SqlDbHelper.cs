@@ -83,6 +83,18 @@ namespace Galritix.SqlServer
             }
         }
 
+        /// <summary>
+        /// 在调用方的事务中取第一行第一列,不提交
+        /// </summary>
+        public object GetSingle(string sql, SqlParameter[] cmdParms, DbTransaction tran)
+        {
+            SqlCommand cmd = new SqlCommand();
+            PrepareCommand(cmd, (SqlConnection)tran.Connection, (SqlTransaction)tran, CommandType.Text, sql, cmdParms);
+            object obj = cmd.ExecuteScalar();
+            cmd.Parameters.Clear();
+            return obj == DBNull.Value ? null : obj;
+        }
+
         public void GetDataSet(string sql, SqlParameter[] cmdParms, ref DataSet ds)
         {
             ds = Fill(CommandType.Text, sql, cmdParms);

@@ -17,6 +17,13 @@ namespace Galritix.Sqlite
         { 
             _SqliteHelper.ConnectionString = connectionString;
         }
+
+        public Manager(String connectionString, DatabaseType databaseType, DbTransaction dbTransaction)
+            : base(databaseType, dbTransaction)
+        {
+            _SqliteHelper.ConnectionString = connectionString;
+            _SqliteHelper.Transaction = (SQLiteTransaction)dbTransaction;
+        }
           
         public override ExecuteResult CreateDB(String connectionString, String dbname)
         {
@@ -96,7 +103,7 @@ namespace Galritix.Sqlite
         {
             string strSQL = "Create TABLE " + tableName;
             strSQL += "(";
-            strSQL += "ID INT not null auto_increment primary key";
+            strSQL += "ID INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL";
             strSQL += ")";
             return ExecuteSQLWithResult(strSQL);
         }
@@ -181,12 +188,12 @@ namespace Galritix.Sqlite
             ExecuteResult er = new ExecuteResult();
             string strSQL = string.Empty;
             string safeFlowCode = flowCode == null ? null : flowCode.Replace("'", "''");
-            string viewQuery = "CREATE OR REPLACE VIEW " + bizViewName +
-                                               " AS select t.*,isnull(o.FlowCode,'" + safeFlowCode + "') as FlowCode," +
-                                               "isnull(o.BizRecordId,t." + primary + ") as BizRecordId," +
-                                               "isnull(o.BizRecordState,1) as BizRecordState," +
-                                               "isnull(o.BizRecordState_Text,'<span style=\"color:green\">未申报</span>') as BizRecordState_Text," +
-                                               "isnull(o.CurrentNodeLevel,0) as CurrentNodeLevel," +
+            string viewQuery = "DROP VIEW IF EXISTS " + bizViewName + ";CREATE VIEW " + bizViewName +
+                                               " AS select t.*,ifnull(o.FlowCode,'" + safeFlowCode + "') as FlowCode," +
+                                               "ifnull(o.BizRecordId,t." + primary + ") as BizRecordId," +
+                                               "ifnull(o.BizRecordState,1) as BizRecordState," +
+                                               "ifnull(o.BizRecordState_Text,'<span style=\"color:green\">未申报</span>') as BizRecordState_Text," +
+                                               "ifnull(o.CurrentNodeLevel,0) as CurrentNodeLevel," +
                                                "o.ActorId,o.ActorName from ( " + datasouceSQL + ") t ";
             strSQL = viewQuery;
             strSQL += "left join (select * from WF_Current where FlowCode like '" + safeFlowCode + "') o on t." + primary + "=o.BizRecordGuid";
@@ -311,8 +318,7 @@ namespace Galritix.Sqlite
             er.Sql = sql;
             try
             {
-                _SqliteHelper.ConnectionString = conn;
-                _SqliteHelper.ExecuteSqlForScalar(sql, new SQLiteParameter[0]);
+                new SqliteHelper { ConnectionString = conn }.ExecuteSqlForScalar(sql, new SQLiteParameter[0]);
             }
             catch (System.Exception ex)
             {
@@ -394,14 +400,13 @@ namespace Galritix.Sqlite
         #region 增/删/改/查
         public override DataTable GetDataTable(PagedQuery pagedQuery)
         {
-            if (!String.IsNullOrEmpty(pagedQuery.TableName))
-                _TableName = pagedQuery.TableName;
+            string tableName = String.IsNullOrEmpty(pagedQuery.TableName) ? _TableName : pagedQuery.TableName;
             string pagedSQl=string.Empty;
             string whereClause = string.Empty;
             string orderby = "order by " + (string.IsNullOrEmpty(pagedQuery.SortClause) ? "ID asc" : pagedQuery.SortClause);
             if (!String.IsNullOrEmpty(pagedQuery.TMPWhereClause))
                 whereClause = " where " + pagedQuery.TMPWhereClause;
-            pagedSQl = "select * from " + _TableName + whereClause + " " + orderby + " limit {0} offset {0}*{1}";
+            pagedSQl = "select * from " + tableName + whereClause + " " + orderby + " limit {0} offset {0}*{1}";
             pagedSQl = string.Format("" + pagedSQl + "", pagedQuery.PageSize, pagedQuery.PageIndex - 1);
             DataTable dt = new DataTable();
             try
@@ -416,7 +421,8 @@ namespace Galritix.Sqlite
         }
         public override int GetCount(PagedQuery pagedQuery)
         {
-            string sql = "select Count(*) from [" + _TableName + "]" + (String.IsNullOrEmpty(pagedQuery.TMPWhereClause) ? String.Empty : " where " + pagedQuery.TMPWhereClause);
+            string tableName = String.IsNullOrEmpty(pagedQuery.TableName) ? _TableName : pagedQuery.TableName;
+            string sql = "select Count(*) from [" + tableName + "]" + (String.IsNullOrEmpty(pagedQuery.TMPWhereClause) ? String.Empty : " where " + pagedQuery.TMPWhereClause);
 
             object obj = null;
             try
@@ -570,7 +576,7 @@ namespace Galritix.Sqlite
 
         public override ExecuteResult Delete(long id)
         {
-            string sql = "Delete from " + _TableName + " Where ID = " + id;
+            string sql = "Delete from " + _TableName + " Where " + _KeyProper.Name + " = " + id;
             return ExecuteSQLWithResult(sql, null);
         }
         public override ExecuteResult Delete(Guid guid)
@@ -603,8 +609,7 @@ namespace Galritix.Sqlite
                 {
                     if (type.IndexOf("int") > -1)
                     {
-                        int tempVal = Convert.ToInt32(val);
-                        if (tempVal == Int32.MinValue)
+                        if (val.Equals(Int32.MinValue))
                         {
                             val = null;
                         }

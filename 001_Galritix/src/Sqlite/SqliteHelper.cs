@@ -8,6 +8,11 @@ namespace Galritix.Sqlite
     {
         public string ConnectionString { get; set; }
 
+        /// <summary>
+        /// 调用方持有的事务;设置后GetSingle在其连接上执行,不提交也不关闭
+        /// </summary>
+        public SQLiteTransaction Transaction { get; set; }
+
         public SqliteHelper()
         { }
 
@@ -66,13 +71,18 @@ namespace Galritix.Sqlite
         /// </summary>
         public object GetSingle(string sql, SQLiteParameter[] cmdParms)
         {
-            using (SQLiteConnection conn = new SQLiteConnection(ConnectionString))
+            SQLiteConnection conn = Transaction == null ? new SQLiteConnection(ConnectionString) : Transaction.Connection;
+            try
             {
                 SQLiteCommand cmd = new SQLiteCommand();
-                PrepareCommand(cmd, conn, null, sql, cmdParms);
+                PrepareCommand(cmd, conn, Transaction, sql, cmdParms);
                 object obj = cmd.ExecuteScalar();
                 cmd.Parameters.Clear();
                 return obj == DBNull.Value ? null : obj;
+            }
+            finally
+            {
+                if (Transaction == null) conn.Dispose();
             }
         }
 
