@@ -204,6 +204,11 @@ namespace Tests
                 w.WaitCards(shows[i == 0 ? 4 : i - 1]);
                 Assert.Equal(new[] { tabs[i] }, w.Ui(() => tabs.Where(t => w.C<Label>(t).Font.Underline).ToArray()));
             }
+            // A tab clicked while the previous tab's cards are still being added shows only its own cards.
+            w.Ui(() => { Win.Click(w.C<object>("lblWKSCount")); Win.Click(w.C<object>("lblYWCCount")); });
+            w.WaitCards("开会");
+            Thread.Sleep(1000);
+            Assert.Equal(new[] { "开会" }, w.Cards());
         }
 
         [Fact]
@@ -334,7 +339,7 @@ namespace Tests
         [Fact]
         public void MoreTileLoadsTheNextPageUntilAllAreShown()
         {
-            Win w = Win.Start(() => { for (int i = 1; i <= 45; i++) Win.Add(Win.P("计划" + i, addMin: i)); });
+            Win w = Win.Start(() => { for (int i = 1; i <= 45; i++) Win.Add(Win.P("计划" + i, prio: i % 2 + 1, addMin: i)); });
             foreach (int shown in new[] { 20, 40, 45 })
             {
                 if (shown > 20)
@@ -342,6 +347,12 @@ namespace Tests
                 w.Wait(() => w.Cards().Length == shown && w.MoreTile() == (shown < 45 ? shown + "/45" : null), () => w.Cards().Length + " " + w.MoreTile());
                 Assert.Equal(Enumerable.Range(46 - shown, shown).Reverse().Select(i => "计划" + i), w.Cards());
             }
+            // The next page keeps the chosen order: priority 1 (even numbers) first.
+            w.Click("按优先级排序ToolStripMenuItem");
+            w.Wait(() => w.MoreTile() == "20/45");
+            w.Ui(() => Win.Click(w.C<Control>("container").Controls["moreLabel"]));
+            w.Wait(() => w.MoreTile() == "40/45");
+            Assert.Equal(Enumerable.Range(1, 45).Reverse().OrderBy(i => i % 2).Take(40).Select(i => "计划" + i), w.Cards());
         }
 
         [Fact]
@@ -441,6 +452,14 @@ namespace Tests
             Assert.Contains(Win.Stored("发送即上报").PLANGUID, cloud);
             Assert.Equal(0, Win.Stored("未点的").SYNC_FLAG);
             Assert.DoesNotContain(Win.Stored("未点的").PLANGUID, cloud);
+            // A failed upload after send is told on the window's own thread.
+            Global.TOKEN = "过期的口令";
+            w.Ui(() => w.Keyword.Text = "上报失败");
+            w.Click("btnSend");
+            FrmMsg msg = w.Dialog<FrmMsg>();
+            Assert.Equal(new object[] { "上传失败！口令无效", false }, w.Ui(() => new object[] { Win.MsgText(msg), msg.InvokeRequired }));
+            w.Press(msg, "确定");
+            w.Wait(() => w.Ui(() => !msg.Visible));
         }
 
         [Fact]

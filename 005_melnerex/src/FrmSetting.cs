@@ -147,6 +147,8 @@ namespace melnerex
         private int _itemIndex = 0;
         private int _pageIndex = 0;
         private int _pageSize = 20;
+        private int _currOrderType = 0;
+        private int _loadNo = 0;//第几次加载，旧的渲染任务据此停止
         private List<string> _questionTokens = new List<string>();
         private string _curInput = string.Empty;
         private void TxtKeyword_KeyPress(object sender, KeyPressEventArgs e)
@@ -516,7 +518,7 @@ namespace melnerex
         {
             PlanBIZ planBIZ = new PlanBIZ();
             planBIZ.Form = this;
-            planBIZ.SyncContext = SynchronizationContext.Current;
+            planBIZ.SyncContext = _syncContext;
             planBIZ.StartSyncPCToCloudTHD(planID);
         }
         public void HttpLogin(string url)
@@ -695,6 +697,8 @@ namespace melnerex
             // time, 4 end time, 5 edit time.
             _itemIndex = 0;
             _pageIndex = 0;
+            _currOrderType = orderType;
+            _loadNo++;
             // Runs on the UI thread whether called from a handler or from the worker in
             // btnSend_Click; Send waits until it is done.
             _syncContext.Send(o =>
@@ -706,6 +710,7 @@ namespace melnerex
                     lblWKSCount.Font = _statusLblFont;
                     lblJXZCount.Font = _statusLblFont;
                     lblYWCCount.Font = _statusLblFont;
+                    lblTodayTodoCount.Font = _statusLblFont;
                 }
                 _categoryLabelList = _planBIZ.FetchLabelCategoryList();
 
@@ -784,7 +789,8 @@ namespace melnerex
 
             // Card controls are built on a worker thread. Each card is attached through
             // _syncContext.Send, which runs on the UI thread and waits for it before the next card
-            // is built.
+            // is built. Once LoadToDoList has started another load, this task attaches nothing more.
+            int loadNo = _loadNo;
             Task.Factory.StartNew(() =>
             {
                 foreach (Plan item in planList)
@@ -917,6 +923,10 @@ namespace melnerex
                         colIndex = colIndex - 1;
                     }
                     _syncContext.Send(p => {
+                        if (loadNo != _loadNo)
+                        {
+                            return;
+                        }
                         // Each card takes a 154 px row: 100 px of content, a 22 px label strip, a
                         // 22 px time strip and a 10 px gap. Columns step by labelWidth + 10, so
                         // with labelWidth 258, column 2 starts at x = 2 * 268 + 10 = 546.
@@ -938,14 +948,16 @@ namespace melnerex
                         lblRemainingTime.Location = new Point(lblTimeCategory.Location.X + lblTimeCategory.Width - lblRemainingTime.Width - 2, lblTimeCategory.Location.Y);
                         lblRemainingTime.BringToFront();
 
-
+                        _itemIndex++;
                     }, string.Empty);
-
-                    _itemIndex++;
                 }
                 // Cards were created hidden and are all shown together here. The "more" tile is
                 // the exception; its visibility is handled below.
                 _syncContext.Send(p => {
+                    if (loadNo != _loadNo)
+                    {
+                        return;
+                    }
                     ShowContainerAllLabel();
                     // The "more" tile appears only while some, but not all, matching plans are on
                     // screen. For page 0 with 20 of 45 loaded it reads "20/45".
@@ -1133,7 +1145,7 @@ namespace melnerex
             MarkLabel label = sender as MarkLabel;
             label.Visible = false;
             _pageIndex++;
-            Render();
+            Render(_currOrderType);
         }
 
         /// <summary>
@@ -1199,6 +1211,10 @@ namespace melnerex
                 {
                     lblPriority.ForeColor = Color.Red;
                 }
+                else
+                {
+                    lblPriority.ResetForeColor();
+                }
             }
            
 
@@ -1212,6 +1228,10 @@ namespace melnerex
                 if (lblRemainingTime.Text.Contains("超期"))
                 {
                     lblRemainingTime.ForeColor = Color.Red;
+                }
+                else
+                {
+                    lblRemainingTime.ResetForeColor();
                 }
 
                 // Re-aligned to the right edge of the time strip because its AutoSize width
