@@ -124,16 +124,22 @@ namespace Tests
         public void RemindsWhenTheStartOrEndMinuteComes()
         {
             Callano_DbContext db = Biz.NewLocalDb();
-            DateTime next = DateTime.Now.AddMinutes(1);
-            db.Plan.Insert(new Plan { PLANNAME = "提醒我", PLANSTATUS = 1, STARTTIME = next, ENDTIME = next.AddMinutes(1) });
+            if (DateTime.Now.Second > 55) Thread.Sleep(5000);
+            DateTime now = DateTime.Now, next = now.AddMinutes(1);
+            db.Plan.Insert(new Plan { PLANNAME = "本分钟", PLANSTATUS = 1, STARTTIME = now, ENDTIME = now.AddMinutes(5) });
             db.Plan.Insert(new Plan { PLANNAME = "已完成", PLANSTATUS = 3, STARTTIME = next, ENDTIME = next });
+            db.Plan.Insert(new Plan { PLANNAME = "提醒我", PLANSTATUS = 1, STARTTIME = next, ENDTIME = next.AddMinutes(1) });
             FormRecorder form = new FormRecorder();
             RemindBIZ remind = Biz.With(new RemindBIZ(), db, form);
             remind.PlanBIZ.Callano_DbContext = db;
+            // The first look, past the minute's zero second, reloads the cache of plans to do.
+            Global.IsUpdateCache = true;
             remind.Start();
-            Biz.WaitFor(() => form.Reminded.Count > 0, 130);
-            Assert.Equal("提醒我", form.Reminded[0].PLANNAME);
-            Assert.Equal((int)Plan.Status.Doing, form.Reminded[0].PLANSTATUS);
+            Biz.WaitFor(() => form.Reminded.Count > 0, 5);
+            Assert.Equal("本分钟", form.Reminded[0].PLANNAME);
+            Biz.WaitFor(() => form.Reminded.Count > 1, 130);
+            Assert.Equal("提醒我", form.Reminded[1].PLANNAME);
+            Assert.Equal((int)Plan.Status.Doing, form.Reminded[1].PLANSTATUS);
         }
     }
 
@@ -290,6 +296,10 @@ namespace Tests
             Assert.Equal(3, scored.Count);
             Assert.Equal(1, scored.OrderByDescending(s => s.Score).First().Note.Id);
             Assert.Contains("地", tokens);
+            qa.Build(qa.AddNote(4, "读书", "周末读一本小说。读完写一篇读后感，下次会议上分享。", 1, 0, "学习", "2024-05-04 10:00"));
+            Assert.Equal("项目会议定在周三下午三点。", qa.AnswerQuestion("会议"));
+            Assert.Equal(new[] { "I don't know.", "Ask Tom." }, SentenceSplitter.SplitSentences("I don't know. Ask Tom."));
+            Assert.Equal(new[] { "Buy fruit, e.g. apples.", "Done." }, SentenceSplitter.SplitSentences("Buy fruit, e.g. apples. Done."));
         }
 
         [Fact]
@@ -304,6 +314,7 @@ namespace Tests
             for (int i = 0; i < notes.GetLength(0); i++)
                 tp.NoteList.Add(new MODEL.Note { Content = notes[i, 0] + " " + notes[i, 1], Category = notes[i, 1] });
             tp.BuildVocabulary(tp.NoteList.Select(n => n.Content));
+            tp.AppendDic("milk");
             tp.BuildCategories(tp.NoteList.Select(n => n.Category));
             var data = tp.NoteList.Select(n => new MODEL.TrainingData { Input = tp.TextToVector(n.Content), Output = tp.LabelToVector(n.Category) }).ToList();
             SimpleNeuralNetwork nn = new SimpleNeuralNetwork();

@@ -82,6 +82,9 @@ namespace Bussiness
         public void Build(Note note)
         {
             note.Vector = CalculateTFIDFVector(note.Tokens);
+            // 词汇表变长后，旧笔记的向量补0到同样长度（新词不在旧笔记中）
+            foreach (var item in notes.Where(p => p.Vector != null && p.Vector.Length < vocabulary.Count))
+                item.Vector = item.Vector.Concat(new double[vocabulary.Count - item.Vector.Length]).ToArray();
         }
         
         /// <summary>

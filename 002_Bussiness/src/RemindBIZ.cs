@@ -10,6 +10,11 @@ namespace Bussiness
         public PlanBIZ PlanBIZ = new PlanBIZ();
 
         /// <summary>
+        /// 上次检查提醒的分钟
+        /// </summary>
+        private string LastTime = string.Empty;
+
+        /// <summary>
         /// 开始监视对象
         /// </summary>
         public void Start()
@@ -32,12 +37,19 @@ namespace Bussiness
 
                 if (Global.IsUpdateCache)
                 {
-                    Global.TodoPlanList = Callano_DbContext.Plan.FetchList();
+                    Global.TodoPlanList = PlanBIZ.FetchTodoList();
                     Global.IsUpdateCache = false;
                 }
 
                 
-                string CurrTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                // 按分钟比较，每分钟只检查一次：循环一次超过一秒也不会错过整分
+                string CurrTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm") + ":00";
+                if (CurrTime == LastTime)
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    continue;
+                }
+                LastTime = CurrTime;
 
                 foreach (Plan plan in Global.TodoPlanList)
                 {

@@ -26,8 +26,8 @@ namespace Bussiness
                 char currentChar = text[i];
                 currentSentence.Append(currentChar);
 
-                // 处理引号（成对处理）
-                if (currentChar == '"' || currentChar == '“' || currentChar == '”' || currentChar == '\'')
+                // 处理引号（成对处理；词中的撇号如 don't 不是引号）
+                if (currentChar == '"' || currentChar == '“' || currentChar == '”' || (currentChar == '\'' && !(i > 0 && i + 1 < text.Length && char.IsLetter(text[i - 1]) && char.IsLetter(text[i + 1]))))
                 {
                     inQuote = !inQuote;
                 }
@@ -82,16 +82,16 @@ namespace Bussiness
                 string[] abbreviations = { "Mr", "Mrs", "Dr", "Prof", "etc", "e.g", "i.e" };
                 if (currentChar == '.' || currentChar == '。')
                 {
-                    // 检查前一个词是否是缩写
+                    // 检查前一个词是否是缩写（含点的缩写如 e.g. 在其中间的点上也算）
                     int wordStart = index - 1;
-                    while (wordStart >= 0 && !char.IsWhiteSpace(text[wordStart]) && text[wordStart] != '.')
+                    while (wordStart >= 0 && !char.IsWhiteSpace(text[wordStart]))
                     {
                         wordStart--;
                     }
                     string word = text.Substring(wordStart + 1, index - wordStart - 1);
                     foreach (var abbr in abbreviations)
                     {
-                        if (word.Equals(abbr, StringComparison.OrdinalIgnoreCase))
+                        if (word.Length <= abbr.Length && (word + text.Substring(index)).StartsWith(abbr + currentChar, StringComparison.OrdinalIgnoreCase))
                             return true;
                     }
                 }

@@ -18,7 +18,10 @@ namespace Bussiness
         /// <param name="word"></param>
         public void AppendDic(string word)
         {
-            vocabulary[word] = vocabulary.Count;
+            if (!vocabulary.ContainsKey(word))
+            {
+                vocabulary[word] = vocabulary.Count;
+            }
         }
 
         /// <summary>

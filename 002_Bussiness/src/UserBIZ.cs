@@ -188,9 +188,7 @@ namespace Bussiness
                 RespLoginJson resp = HttpLogin(Global.user.NAME,Global.user.PASWD,true);
                 if (resp.Result)
                 {
-                    NavigateURL = NavigateURL + "?CODE=" + resp.CODE;
-
-                    Navigate(NavigateURL);
+                    Navigate(NavigateURL + "?CODE=" + resp.CODE);
                 }
                 else
                 {
@@ -228,7 +226,7 @@ namespace Bussiness
 
                     if (!excResult.Success )
                     {
-                        WriteLog("解锁异常(03)："+json.ErrorString);
+                        WriteLog("解锁异常(03)："+excResult.ResultString);
                         Toast("解锁异常！异常码：03！");
                     }
                     else
@@ -309,7 +307,7 @@ namespace Bussiness
 
                         if (!excResult.Success)
                         {
-                            WriteLog("登录异常(01)："+json.ErrorString);
+                            WriteLog("登录异常(01)："+excResult.ResultString);
                             Toast("登录异常！异常码：01！");
                         }
                         else 
@@ -330,14 +328,17 @@ namespace Bussiness
                         ExecuteResult excResult=Callano_DbContext.User.Update(LocalUser);
                         if (!excResult.Success)
                         {
-                            WriteLog("登录异常(03)："+json.ErrorString);
+                            WriteLog("登录异常(03)："+excResult.ResultString);
                             Toast("登录异常！异常码：03！");
                         }
 
                         Global.user = LocalUser;
                     }
-                    SyncCloudToPC();
-                    ToMain();
+                    if (Global.user != null)
+                    {
+                        SyncCloudToPC();
+                        ToMain();
+                    }
                 }
                 else
                 {
