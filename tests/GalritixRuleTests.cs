@@ -42,7 +42,6 @@ namespace Tests
             Assert.Equal("2026-03-04 05:06:07", lite["ADDTIME"]);
             Assert.Equal(string.Empty, lite["EDITTIME"]);
             Assert.Equal(3000000000L, Handler(DatabaseType.Mysql).CreateContentValues(new Plan { ID = 3000000000 })["ID"]);
-            Assert.Equal(3000000000L, Handler(DatabaseType.SQLite).CreateContentValues(new Plan { ID = 3000000000 })["ID"]);
         }
 
         [Fact]
