@@ -10,7 +10,7 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/8765) 2>/dev/null; then
   sleep 2
 fi
 if [ -n "${DISPLAY:-}" ]; then
-  exec mono 005_melnerex/bin/Debug/net48/melnerex.exe
+  exec mono melnerex/bin/Debug/net48/melnerex.exe
 else
-  exec xvfb-run -a -s "-screen 0 1400x900x24" mono 005_melnerex/bin/Debug/net48/melnerex.exe
+  exec xvfb-run -a -s "-screen 0 1400x900x24" mono melnerex/bin/Debug/net48/melnerex.exe
 fi
