@@ -39,7 +39,7 @@ namespace Dornelor
         /// <summary>
         /// 主键是否由数据表自动填充(新增时不写入主键)
         /// </summary>
-        public static bool IsUseWithDescription(PropertyInfo pi)
+        public static bool IsKeyFilledByTable(PropertyInfo pi)
         {
             DbKeyAttribute attr = (DbKeyAttribute)Attribute.GetCustomAttribute(pi, typeof(DbKeyAttribute));
             return attr != null && !attr.IsUse;

@@ -305,9 +305,7 @@ namespace Dornelor
                 XmlNodeList nodeList = xmlDoc.SelectNodes("//" + sectionName);
                 // Indexing past the end of an XmlNodeList returns null rather than throwing, so a
                 // section that does not exist gives null.
-                XmlNode node = nodeList[0];
-
-                return node;
+                return nodeList[0];
             }
             catch (Exception ex)
             {

@@ -14,7 +14,7 @@ using System.Data.Common;
 namespace Galritix
 {
     /// <summary>
-    /// Db助手,使用前请引用Futil
+    /// Db助手,使用前请引用Dornelor
     /// </summary>
     public abstract class DBHandler<T>
     {
@@ -280,9 +280,7 @@ namespace Galritix
         /// </summary>
         public DBHandler(DatabaseType databaseType)
         {
-            Type objType;
-            objType = typeof(T);
-            this._TableName = objType.Name;
+            this._TableName = typeof(T).Name;
             _KeyProper = ReflectHelper.getFirstDbKeyField<T>();
             this._DatabaseType = databaseType;
         }
@@ -294,9 +292,7 @@ namespace Galritix
         /// <param name="dbTransaction"></param>
         public DBHandler(DatabaseType databaseType, DbTransaction dbTransaction)
         {
-            Type objType;
-            objType = typeof(T);
-            this._TableName = objType.Name;
+            this._TableName = typeof(T).Name;
             _KeyProper = ReflectHelper.getFirstDbKeyField<T>();
             this._DatabaseType = databaseType;
             this._DbTransaction = dbTransaction;
@@ -354,7 +350,7 @@ namespace Galritix
                         {
                             decimal dTmp = Convert.ToDecimal(value);
                             // This is decimal.MinValue, used as the unset marker for decimals.
-                            if (dTmp == -79228162514264337593543950335M)
+                            if (dTmp == decimal.MinValue)
                             {
                                 value = null;
                             }
@@ -619,8 +615,7 @@ namespace Galritix
         /// <returns></returns>
         public virtual ExecuteResult CreateDB(string connectionString, string dbname)
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
 
         /// <summary>
@@ -630,41 +625,34 @@ namespace Galritix
         /// <returns></returns>
         public virtual ExecuteResult CreateTable(string tableName)
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
         public virtual ExecuteResult ModifyTable(string oldTableName, string newTableName)
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
         public virtual ExecuteResult CreateField(FieldClass field)
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
         public virtual ExecuteResult DeleteField(FieldClass field)
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
 
         public virtual ExecuteResult ModifyField(FieldClass oldField, FieldClass newField)
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
 
         public virtual ExecuteResult CreateTable()
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
 
         public virtual ExecuteResult CreateBizFlowView(string flowCode, string bizViewName, string primary, string datasouceSQL)
         {
-            ExecuteResult execResult = null;
-            return execResult;
+            return null;
         }
 
         /// <summary>
@@ -678,7 +666,7 @@ namespace Galritix
             // An itemIndex that won't parse counts as 0. For example, index 3 on page 2 with a
             // page size of 10 gives 13. PageIndex is treated as 1-based.
             int iRet = 0;
-            int iPageNum = 0;
+            int rowNum = 0;
             try
             {
                 iRet = int.Parse(itemIndex.ToString());
@@ -687,8 +675,8 @@ namespace Galritix
             {
                 iRet = 0;
             }
-            iPageNum = iRet + (pagedQuery.PageIndex - 1) * pagedQuery.PageSize;
-            return iPageNum;
+            rowNum = iRet + (pagedQuery.PageIndex - 1) * pagedQuery.PageSize;
+            return rowNum;
         }
 
         /// <summary>
@@ -843,11 +831,11 @@ namespace Galritix
         {
             Type objType = typeof(T);
             // This throws a NullReferenceException when T has no [DbKey] property.
-            PropertyInfo pp = ReflectHelper.getFirstDbKeyField<T>();
+            PropertyInfo keyProper = ReflectHelper.getFirstDbKeyField<T>();
             T tmpObj = Activator.CreateInstance<T>();
             //查询数据库记录
-            string properType = pp.PropertyType.ToString().ToLower();
-            object value = pp.GetValue(t, null);
+            string properType = keyProper.PropertyType.ToString().ToLower();
+            object value = keyProper.GetValue(t, null);
             // Numeric keys are looked up through Fetch(long); every other key type is copied onto
             // a blank object and matched through Fetch(T).
             if (properType.IndexOf("int") > -1 || properType.IndexOf("double") > -1 || properType.IndexOf("decimal") > -1)
@@ -860,13 +848,13 @@ namespace Galritix
                     // error; otherwise WriteToDb would overwrite that row instead of inserting.
                     if (id == 0)
                     {
-                        throw new Exception("表" + objType.Name + "中主键字段" + pp.Name + "存在0值的记录，WriteToDb方法不适用于新增。建议针对该表单独使用Insert或Update方法。");
+                        throw new Exception("表" + objType.Name + "中主键字段" + keyProper.Name + "存在0值的记录，WriteToDb方法不适用于新增。建议针对该表单独使用Insert或Update方法。");
                     }
                 }
             }
             else
             {
-                pp.SetValue(tmpObj, value, null);
+                keyProper.SetValue(tmpObj, value, null);
                 tmpObj = Fetch(tmpObj);
             }
             return tmpObj;
@@ -1056,7 +1044,7 @@ namespace Galritix
                         if (properyType.IndexOf("decimal") > -1)
                         {
                             decimal dTmp = Convert.ToDecimal(objNew);
-                            if (dTmp == -79228162514264337593543950335M)
+                            if (dTmp == decimal.MinValue)
                             {
                                 objExist = null;
                             }

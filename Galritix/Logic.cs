@@ -39,8 +39,7 @@ namespace Galritix
         {
             // The handler is chosen from the ConnectionString property, while the connectionString
             // argument is passed through separately. The two may name different servers.
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateDB(connectionString, dbname);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateDB(connectionString, dbname);
         }
 
         /// <summary>
@@ -116,32 +115,27 @@ namespace Galritix
 
         public ExecuteResult CreateTable(string tableName)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateTable(tableName);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateTable(tableName);
         }
 
         public ExecuteResult ModifyTable(string oldTableName, string newTableName)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).ModifyTable(oldTableName, newTableName);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).ModifyTable(oldTableName, newTableName);
         }
 
         public ExecuteResult CreateField(FieldClass field)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateField(field);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateField(field);
         }
 
         public ExecuteResult DeleteField(FieldClass field)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).DeleteField(field);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).DeleteField(field);
         }
 
         public ExecuteResult ModifyField(FieldClass oldField, FieldClass newField)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).ModifyField(oldField, newField);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).ModifyField(oldField, newField);
         }
 
         /// <summary>
@@ -149,8 +143,7 @@ namespace Galritix
         /// </summary>
         public ExecuteResult CreateTable()
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateTable();
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).CreateTable();
         }
 
         public ExecuteResult CreateBizFlowView(string flowCode, string bizViewName, string primary, string datasouceSQL)
@@ -301,8 +294,7 @@ namespace Galritix
         /// <param name="ht">键值对</param>
         public ExecuteResult Insert(string tableName, NHashtable ht)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Insert(tableName, ht);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Insert(tableName, ht);
         }
 
         /// <summary>
@@ -311,8 +303,7 @@ namespace Galritix
         /// <param name="obj">T对象</param>
         public ExecuteResult Insert(T obj)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Insert(obj);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Insert(obj);
         }
 
         /// <summary>
@@ -320,8 +311,7 @@ namespace Galritix
         /// </summary>    
         public ExecuteResult BeginTransaction()
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).BeginTransaction();
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).BeginTransaction();
         }
 
         /// <summary>
@@ -333,8 +323,7 @@ namespace Galritix
         {
             // Runs in the caller's transaction. Unlike ExecuteSQLWithTrans, the result does not
             // carry the transaction back.
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType, dbTransaction).Insert(obj);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType, dbTransaction).Insert(obj);
         }
 
         /// <summary>
@@ -346,8 +335,7 @@ namespace Galritix
         ///<returns>返回执行结果</returns>
         public ExecuteResult Update(string tableName, NHashtable ht, string where)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Update(tableName, ht, where);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Update(tableName, ht, where);
         }
 
         /// <summary>
@@ -356,8 +344,7 @@ namespace Galritix
         /// <param name="obj">T对象</param>
         public ExecuteResult Update(T obj)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Update(obj);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).Update(obj);
         }
 
         /// <summary>
@@ -367,8 +354,7 @@ namespace Galritix
         /// <param name="dbTransaction">事务</param>
         public ExecuteResult UpdateWithTrans(T obj, DbTransaction dbTransaction)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType, dbTransaction).Update(obj);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType, dbTransaction).Update(obj);
         }
 
         /// <summary>
@@ -378,8 +364,7 @@ namespace Galritix
         /// <returns></returns>
         public ExecuteResult WriteToDb(T obj)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).WriteToDb(obj);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType).WriteToDb(obj);
         }
 
         /// <summary>
@@ -412,8 +397,7 @@ namespace Galritix
 
         public ExecuteResult DeleteWithTrans(T obj, DbTransaction dbTransaction)
         {
-            ExecuteResult r = DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType, dbTransaction).Delete(obj);
-            return r;
+            return DBHandlerFactory.GetHandler<T>(ConnectionString, DatabaseType, dbTransaction).Delete(obj);
         }
 
         /// <summary>

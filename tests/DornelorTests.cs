@@ -152,8 +152,8 @@ namespace Tests
             Assert.Equal("ID", ReflectHelper.getFirstDbKeyField<Keyed>().Name);
             Assert.Equal(new[] { "ID", "Seq" }, ReflectHelper.getDbKeyFields<Keyed>().Select(p => p.Name));
             Assert.Null(ReflectHelper.getFirstDbKeyField<NoKey>());
-            Assert.True(ReflectHelper.IsUseWithDescription(typeof(Keyed).GetProperty("ID")));
-            Assert.False(ReflectHelper.IsUseWithDescription(typeof(Keyed).GetProperty("Seq")));
+            Assert.True(ReflectHelper.IsKeyFilledByTable(typeof(Keyed).GetProperty("ID")));
+            Assert.False(ReflectHelper.IsKeyFilledByTable(typeof(Keyed).GetProperty("Seq")));
 
             Target t = new Target();
             ReflectHelper.MethodInvoke(t, "Ping");

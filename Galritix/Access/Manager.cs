@@ -78,8 +78,7 @@ namespace Galritix.Access
         public DataTable GetOleDbSchemaTable(string tableName)
         {
             _OleDbHelper.Open();
-            DataTable dt = _OleDbHelper.MyConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[] { null, null, tableName, null });
-            return dt;
+            return _OleDbHelper.MyConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[] { null, null, tableName, null });
         }
         #endregion
         #region 连接以及数据操作基本方法
@@ -227,8 +226,7 @@ namespace Galritix.Access
                 _OleDbHelper.ExecuteSQL(sql, param, out rs);
                 if (rs.Read())
                 {
-                    object o = rs[0];
-                    return o;
+                    return rs[0];
                 }
             }
             catch (Exception e)
@@ -370,7 +368,7 @@ namespace Galritix.Access
             PropertyInfo pi = ReflectHelper.getFirstDbKeyField<T>();
             if (pi != null)
             {
-                bool autoIncrement = ReflectHelper.IsUseWithDescription(pi);
+                bool autoIncrement = ReflectHelper.IsKeyFilledByTable(pi);
                 if (autoIncrement)
                 {
                     ht.Remove(pi.Name);
@@ -483,13 +481,13 @@ namespace Galritix.Access
         public override ExecuteResult Delete(long id)
         {
             string sql = "Delete from " + _TableName + " Where " + _KeyProper.Name + " = " + id;
-            return this.ExecuteSQLWithResult(sql, (NHashtable)null);
+            return this.ExecuteSQLWithResult(sql, null);
         }
 
         public override ExecuteResult Delete(Guid guid)
         {
             string sql = "Delete from " + _TableName + " Where guid = '" + guid + "'";
-            return this.ExecuteSQLWithResult(sql, (NHashtable)null);
+            return this.ExecuteSQLWithResult(sql, null);
         }
         /// <summary>
         /// 删除满足某条件的记录
@@ -519,10 +517,10 @@ namespace Galritix.Access
                 int i = 0;
                 foreach (string key in ht.Keys)
                 {
-                    OleDbType TType = TypeConvert.ChangeToAccessType(ht[key]);
+                    OleDbType dbType = TypeConvert.ChangeToAccessType(ht[key]);
                     int len = ht[key] == null ? 0 : ht[key].ToString().Length;
                     object oVal = ht[key] == null ? DBNull.Value : ht[key];
-                    OleDbParameter oleParam = _OleDbHelper.CreateInParam("@" + key, TType, len, oVal);
+                    OleDbParameter oleParam = _OleDbHelper.CreateInParam("@" + key, dbType, len, oVal);
                     param[i] = oleParam;
                     i++;
                 }
@@ -557,7 +555,7 @@ namespace Galritix.Access
         /// <returns></returns>
         public override T Fetch(string sql)
         {
-            return Fetch(sql, (NHashtable)null);
+            return Fetch(sql, null);
         }
         /// <summary>
         /// 根据传入的sql，取得记录
@@ -601,7 +599,7 @@ namespace Galritix.Access
         /// <returns></returns>
         public override List<T> FetchList(string sql)
         {
-            return FetchList(sql, (NHashtable)null);
+            return FetchList(sql, null);
         }
 
         /// <summary>
@@ -724,8 +722,7 @@ namespace Galritix.Access
         public override int FetchCount(T t, PagedQuery pagedQuery)
         {
             this.InitPagedQuery(t, pagedQuery);
-            int count = GetCount(pagedQuery);
-            return count;
+            return GetCount(pagedQuery);
         }
         #endregion
         #region 按条件查询满足的记录数
@@ -744,9 +741,7 @@ namespace Galritix.Access
                 where = " where " + where;
             sql += where;
             object obj = GetDataObject(sql, ht);
-            int count=Dornelor.ConvertHelper.ConvertToIntWithMinValue(obj);
-            
-            return count;
+            return Dornelor.ConvertHelper.ConvertToIntWithMinValue(obj);
         }
         #endregion
         #endregion

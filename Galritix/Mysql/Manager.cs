@@ -210,9 +210,7 @@ namespace Galritix.Mysql
             sql += strslq;
             sql += ")";
 
-            var result = ExecuteSQLWithResult(sql);
-
-            return result;
+            return ExecuteSQLWithResult(sql);
         }
 
 
@@ -417,7 +415,7 @@ namespace Galritix.Mysql
                 var count = _MysqlHelper.ExcuteTransactionSQL(sql, param);
                 if (count > 0)
                 {
-                    result.ID = (int)count;
+                    result.ID = count;
                 }
             }
             catch (Exception ee)
@@ -451,8 +449,7 @@ namespace Galritix.Mysql
             MySqlParameter[] param = GetDbParameterArray(ht);
             try
             {
-                object val = _MysqlHelper.ExecuteScalar(CommandType.Text,sql, param);
-                return val;
+                return _MysqlHelper.ExecuteScalar(CommandType.Text,sql, param);
             }
             catch (Exception ee)
             { throw ee; }
@@ -519,10 +516,10 @@ namespace Galritix.Mysql
             string makeUpSql = string.Empty;
             int i = 0;
 
-            foreach (string strKey in ((Hashtable)ht).Keys)
+            foreach (string strKey in ht.Keys)
             {
                 sql += strKey;
-                if (i < ((Hashtable)ht).Count - 1)
+                if (i < ht.Count - 1)
                     sql += ",";
                 i++;
             }
@@ -533,14 +530,14 @@ namespace Galritix.Mysql
             makeUpSql = sql;
             i = 0;
             var sqlwithval = string.Empty;
-            foreach (string strKey in ((Hashtable)ht).Keys)
+            foreach (string strKey in ht.Keys)
             {
                 sql = sql + "@" + strKey;
 
                 sqlwithval = TypeConvert.GetRealVal(ht[strKey]);
                 makeUpSql += sqlwithval;
 
-                if (i < ((Hashtable)ht).Count - 1)
+                if (i < ht.Count - 1)
                 {
                     sql += ",";
                     makeUpSql += ",";
@@ -577,8 +574,8 @@ namespace Galritix.Mysql
             PropertyInfo pi = ReflectHelper.getFirstDbKeyField<T>();
             if (pi != null)
             {
-                bool hasPrimaryKeyWithDesc = ReflectHelper.IsUseWithDescription(pi);
-                if(hasPrimaryKeyWithDesc)
+                bool autoIncrement = ReflectHelper.IsKeyFilledByTable(pi);
+                if(autoIncrement)
                 {
                     h.Remove(pi.Name);
                 }
@@ -598,15 +595,15 @@ namespace Galritix.Mysql
             string sql = "update " + tableName + " set ";
             string makeUpSql = sql;
             int i = 0;
-            foreach (string strKey in ((Hashtable)ht).Keys)
+            foreach (string strKey in ht.Keys)
             {
-                if (i == ((Hashtable)ht).Count-1)
+                if (i == ht.Count-1)
                 {
                     break;
                 }
                 sql = sql + strKey + "=@" + strKey;
                 makeUpSql = makeUpSql + strKey + "=" + TypeConvert.GetRealVal(ht[strKey]);
-                if (i < ((Hashtable)ht).Count - 2)
+                if (i < ht.Count - 2)
                 {
                     sql += ",";
                     makeUpSql += ",";
@@ -713,7 +710,7 @@ namespace Galritix.Mysql
             {
                 param = new MySqlParameter[ht.Count];
                 int i = 0;
-                foreach (string strKey in ((Hashtable)ht).Keys)
+                foreach (string strKey in ht.Keys)
                 {
                     var dbtype = TypeConvert.GetMysqlDbType(ht[strKey]);
                     var val = ht[strKey] == null ? DBNull.Value : ht[strKey];
@@ -888,8 +885,7 @@ namespace Galritix.Mysql
         public override int FetchCount(T t,PagedQuery pagedQuery)
         {
             InitPagedQuery(t, pagedQuery);
-            var count = GetCount(pagedQuery);
-            return count;
+            return GetCount(pagedQuery);
         }
 
         /// <summary>
@@ -910,9 +906,7 @@ namespace Galritix.Mysql
 
             var obj = GetDataObject(sql, ht);
 
-            var count = ConvertHelper.ConvertToIntWithMinValue(obj);
-
-            return count;
+            return ConvertHelper.ConvertToIntWithMinValue(obj);
 
         }
     }

@@ -30,8 +30,7 @@ namespace Galritix.SqlServer
         /// <param name="dbname"></param>
         public override ExecuteResult CreateDB(string connectionString, string dbname)
         {
-            ExecuteResult er = new ExecuteResult();
-            return er;
+            return new ExecuteResult();
         }
 
         #region GetOleDbSchemaTable
@@ -64,8 +63,7 @@ namespace Galritix.SqlServer
                 sql = SqlServerUtil.getTableSQL_2005();
             else
                 sql = SqlServerUtil.getTableSQL_2000();
-            DataTable dt = GetDataTable(sql);
-            return dt;
+            return GetDataTable(sql);
         }
         #endregion
 
@@ -324,8 +322,7 @@ namespace Galritix.SqlServer
             sql += sqlRow;
             sql += ")";
 
-            ExecuteResult er = ExecuteSQLWithResult(sql);
-            return er;
+            return ExecuteSQLWithResult(sql);
         }
 
         /// <summary>
@@ -513,10 +510,10 @@ namespace Galritix.SqlServer
             try
             {
                 SqlParameter[] parameters = GetDbParameterArray(ht);
-                long x = _SqlDbHelper.ExcuteTransactionSQL(sql, parameters);
-                if (x > 0)
+                long rows = _SqlDbHelper.ExcuteTransactionSQL(sql, parameters);
+                if (rows > 0)
                 {
-                    er.ID = (int)x;
+                    er.ID = (int)rows;
                 }
             }
             catch (Exception ex)
@@ -536,8 +533,7 @@ namespace Galritix.SqlServer
         {
             try
             {
-                object o = GetDataObject(sql, new NHashtable());
-                return o;
+                return GetDataObject(sql, new NHashtable());
             }
             catch (Exception ex)
             {
@@ -555,8 +551,7 @@ namespace Galritix.SqlServer
             SqlParameter[] parameters = GetDbParameterArray(ht);
             try
             {
-                object o = _SqlDbHelper.GetSingle(sql, parameters);
-                return o;
+                return _SqlDbHelper.GetSingle(sql, parameters);
             }
             catch (Exception ex)
             {
@@ -858,8 +853,8 @@ namespace Galritix.SqlServer
                 PropertyInfo pi = ReflectHelper.getFirstDbKeyField<T>();
                 if (pi != null)
                 {
-                    bool isUseWithDescription = ReflectHelper.IsUseWithDescription(pi);
-                    if (isUseWithDescription)
+                    bool autoIncrement = ReflectHelper.IsKeyFilledByTable(pi);
+                    if (autoIncrement)
                         ht.Remove(pi.Name);
                 }
             }
@@ -947,23 +942,23 @@ namespace Galritix.SqlServer
         {
             NHashtable ht = new NHashtable();
             ht = CreateContentValues(t);
-            List<PropertyInfo> ls3 = ReflectHelper.getDbKeyFields<T>();
+            List<PropertyInfo> keyFields = ReflectHelper.getDbKeyFields<T>();
 
-            if (ls3.Count == 0)
+            if (keyFields.Count == 0)
             {
                 return new ExecuteResult { ResultString = "未找到主键！", Success = false };
             }
 
-            foreach (PropertyInfo p in ls3)
+            foreach (PropertyInfo p in keyFields)
             {
-                ((Hashtable)ht).Remove(p.Name);
+                ht.Remove(p.Name);
             }
 
             string @where="";
             string realWhere="";
-            foreach (PropertyInfo pi in ls3)
+            foreach (PropertyInfo pi in keyFields)
             {
-                ((Hashtable)ht).Add(pi.Name, pi.GetValue(t, null));
+                ht.Add(pi.Name, pi.GetValue(t, null));
                 string tempWhere=pi.Name + "=@" + pi.Name;
                 if (!string.IsNullOrEmpty(@where))
                 {
@@ -972,7 +967,7 @@ namespace Galritix.SqlServer
                 @where += tempWhere;
             }
 
-            foreach (PropertyInfo pi in ls3)
+            foreach (PropertyInfo pi in keyFields)
             {
                 string tempWhere = pi.Name + "=" + TypeConvert.GetRealVal(pi.GetValue(t, null)); 
                 if (!string.IsNullOrEmpty(realWhere))
@@ -982,8 +977,7 @@ namespace Galritix.SqlServer
                 realWhere += tempWhere;
             }
 
-            ExecuteResult er = Update(_TableName, ht, ls3,"Where " + @where, "Where " + realWhere);
-            return er;
+            return Update(_TableName, ht, keyFields,"Where " + @where, "Where " + realWhere);
         }
 
         /// <summary>
@@ -1233,9 +1227,7 @@ namespace Galritix.SqlServer
         {
             InitPagedQuery(t, pagedQuery);
 
-            int c = GetCount(pagedQuery);
-
-            return c;
+            return GetCount(pagedQuery);
         }
 
         /// <summary>
@@ -1253,9 +1245,7 @@ namespace Galritix.SqlServer
             sql += where;
 
             object o = GetDataObject(sql, ht);
-            int c = ConvertHelper.ConvertToIntWithMinValue(o);
-
-            return c;
+            return ConvertHelper.ConvertToIntWithMinValue(o);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Galritix.SqlServer
 
         public int ExecuteSQL(string sql)
         {
-            return ExecuteSQL(sql, (SqlParameter[])null);
+            return ExecuteSQL(sql, null);
         }
 
         public int ExecuteSQL(string sql, SqlParameter[] cmdParms)

@@ -27,8 +27,7 @@ namespace Galritix.Sqlite
           
         public override ExecuteResult CreateDB(String connectionString, String dbname)
         {
-            ExecuteResult er = new ExecuteResult();
-            return er;
+            return new ExecuteResult();
         }
 
         public override List<TableClass> GetDbTableList(String dbname)
@@ -116,8 +115,7 @@ namespace Galritix.Sqlite
 
         public override ExecuteResult CreateField(FieldClass field)
         {
-            string strSQL = string.Empty;
-            return ExecuteSQLWithResult(strSQL);
+            return ExecuteSQLWithResult(string.Empty);
         }
 
         public override ExecuteResult DeleteField(FieldClass field)
@@ -130,8 +128,7 @@ namespace Galritix.Sqlite
         public override ExecuteResult ModifyField(FieldClass oldField, FieldClass newField)
         {
             /*sqlite支持ALTER TABLE命令对库表的架构进行修改，不过只支持对表重命名和向表中添加字段。*/
-            string strSQL = string.Empty;
-            return ExecuteSQLWithResult(strSQL);
+            return ExecuteSQLWithResult(string.Empty);
         }
         /// <summary>
         /// 创建数据表
@@ -178,8 +175,7 @@ namespace Galritix.Sqlite
                 queryFiled += fileType;
             }
             strSQL += queryFiled + ")\r\n";
-            ExecuteResult er = ExecuteSQLWithResult(strSQL);
-            return er;
+            return ExecuteSQLWithResult(strSQL);
         }
         #endregion
         public override ExecuteResult CreateBizFlowView(String flowCode, String bizViewName, 
@@ -354,10 +350,10 @@ namespace Galritix.Sqlite
             try
             {
                 SQLiteParameter[] db_parameter_array = GetDbParameterArray(ht);
-                long id = _SqliteHelper.ExcuteTransactionSQL(sql, db_parameter_array);
-                if (id > 0)
+                long count = _SqliteHelper.ExcuteTransactionSQL(sql, db_parameter_array);
+                if (count > 0)
                 {
-                    er.ID = (int)id;
+                    er.ID = (int)count;
                 }
             }
             catch (System.Exception ex)
@@ -388,8 +384,7 @@ namespace Galritix.Sqlite
             SQLiteParameter[] cmdParms = GetDbParameterArray(ht);
             try
             {
-                object obj = _SqliteHelper.GetSingle(sql, cmdParms);
-                return obj;
+                return _SqliteHelper.GetSingle(sql, cmdParms);
             }
             catch (System.Exception ex)
             {
@@ -407,7 +402,7 @@ namespace Galritix.Sqlite
             if (!String.IsNullOrEmpty(pagedQuery.TMPWhereClause))
                 whereClause = " where " + pagedQuery.TMPWhereClause;
             pagedSQl = "select * from " + tableName + whereClause + " " + orderby + " limit {0} offset {0}*{1}";
-            pagedSQl = string.Format("" + pagedSQl + "", pagedQuery.PageSize, pagedQuery.PageIndex - 1);
+            pagedSQl = string.Format(pagedSQl, pagedQuery.PageSize, pagedQuery.PageIndex - 1);
             DataTable dt = new DataTable();
             try
             {
@@ -491,8 +486,8 @@ namespace Galritix.Sqlite
             PropertyInfo pi = ReflectHelper.getFirstDbKeyField<T>();
             if (pi != null)
             {
-                bool isHeadWithDescription = ReflectHelper.IsUseWithDescription(pi);
-                if (isHeadWithDescription)
+                bool autoIncrement = ReflectHelper.IsKeyFilledByTable(pi);
+                if (autoIncrement)
                 {
                     ht.Remove(pi.Name);
                 }
@@ -775,8 +770,7 @@ namespace Galritix.Sqlite
         public override int FetchCount(T t, PagedQuery pagedQuery)
         {
             InitPagedQuery(t,pagedQuery);
-            int val = GetCount(pagedQuery);
-            return val;
+            return GetCount(pagedQuery);
         }
 
 
@@ -788,8 +782,7 @@ namespace Galritix.Sqlite
             if (!String.IsNullOrEmpty(whereClause)) whereClause = " where " + whereClause;
             sql += whereClause;
             object obj = GetDataObject(sql, ht);
-            int dt = ConvertHelper.ConvertToIntWithMinValue(obj);
-            return dt;
+            return ConvertHelper.ConvertToIntWithMinValue(obj);
         }
         #endregion
     }
