@@ -41,7 +41,6 @@ namespace Bussiness
                 Tokens = Tokenize(title + " " + content+"#"+ categoryLabel+"#"+ addtime),
                 Vector = null
             };
-            Note flag = note;
 
             //强制添加索引，保证检索结果一致
             int i=notes.FindIndex(p => p.Id == id);
@@ -61,7 +60,7 @@ namespace Bussiness
                     vocabulary[word] = vocabulary.Count;
                 }
             }
-            return flag;
+            return note;
         }
 
 
@@ -132,9 +131,7 @@ namespace Bussiness
             foreach(NoteScore item in scoreNote)
             {
                 // 从最相关笔记中提取答案
-                string Summary = ExtractAnswerFromNote(item.Note, questionTokens, item.Score);
-
-                item.Summary = Summary;
+                item.Summary = ExtractAnswerFromNote(item.Note, questionTokens, item.Score);
 
                 returnList.Add(item);
             }
@@ -329,9 +326,7 @@ namespace Bussiness
         {
             //使用高精度分词器
             ChineseEnglishTokenizer segmenter = new ChineseEnglishTokenizer();
-            List<string> words = segmenter.Segment(text);
-
-            return words;
+            return segmenter.Segment(text);
 
         }
         
@@ -342,9 +337,7 @@ namespace Bussiness
                 return new List<string>();
 
             // 使用智能句子分解器
-            List<string> sentences = SentenceSplitter.SplitSentences(text);
-
-            return sentences;
+            return SentenceSplitter.SplitSentences(text);
         }
         
         private string TruncateText(string text, int maxLength)

@@ -22,9 +22,7 @@ namespace Bussiness
             request.FromTime = fromTime==null? string.Empty:fromTime.ToDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             string posttxt = request.tojson();
 
-            string returncontent = Dornelor.HttpHelper.PostToURL(weburl, posttxt);
-
-            return returncontent;
+            return Dornelor.HttpHelper.PostToURL(weburl, posttxt);
         }
 
         /// <summary>
@@ -41,9 +39,7 @@ namespace Bussiness
             request.PlanList = planlist;
             string posttxt = request.ToJSON();
 
-            string returncontent = Dornelor.HttpHelper.PostToURL(weburl, posttxt);
-
-            return returncontent;
+            return Dornelor.HttpHelper.PostToURL(weburl, posttxt);
         }
     }
 }

@@ -109,8 +109,7 @@ namespace Bussiness
         /// <returns></returns>
         public User FetchCurrUser()
         {
-            User user = Callano_DbContext.User.Fetch("select * from user where iscurr=1 order by edittime desc");
-            return user;
+            return Callano_DbContext.User.Fetch("select * from user where iscurr=1 order by edittime desc");
         }
 
         /// <summary>
@@ -118,16 +117,12 @@ namespace Bussiness
         /// </summary>
         public ExecuteResult Logout()
         {
-            ExecuteResult result = new ExecuteResult();
-
             Global.user.ISCURR = (int)MODEL.YesOrNoEnum.No;
             Global.user.ISREM= (int)MODEL.YesOrNoEnum.No;
             Global.user.PlanSyncMaxTime = DateTime.MinValue;
             Global.user.EDITTIME = DateTime.Now;
 
-            result = Callano_DbContext.User.Update(Global.user);
-
-            return result;
+            return Callano_DbContext.User.Update(Global.user);
         }
 
         public ExecuteResult UpdateUser(User user)
@@ -176,9 +171,7 @@ namespace Bussiness
             }
 
             string returncontent = HttpHelper.PostToURL(weburl, posttxt);
-            RespLoginJson resp=RespLoginJson.ToObj(returncontent);
-
-            return resp;
+            return RespLoginJson.ToObj(returncontent);
         }
 
         public void HttpLogin()
@@ -298,9 +291,9 @@ namespace Bussiness
                         LocalUser.CNNAME = Global.UserName;
                         LocalUser.TX_PLAN = 1;
                         LocalUser.TX_EVENT = 1;
-                        LocalUser.ISREM = ISREM?1:0;
-                        LocalUser.ISCURR =1;
-                        LocalUser.AUTOSYNC = 1;
+                        LocalUser.ISREM = ISREM ? (int)MODEL.YesOrNoEnum.Yes : (int)MODEL.YesOrNoEnum.No;
+                        LocalUser.ISCURR = (int)MODEL.YesOrNoEnum.Yes;
+                        LocalUser.AUTOSYNC = (int)MODEL.YesOrNoEnum.Yes;
                         LocalUser.BAK1 = Global.TOKEN;
                         LocalUser.EDITTIME = DateTime.Now;
                         ExecuteResult excResult = Callano_DbContext.User.Insert(LocalUser);
@@ -312,7 +305,7 @@ namespace Bussiness
                         }
                         else 
                         {
-                            LocalUser.ID = (long)excResult.ID;  
+                            LocalUser.ID = excResult.ID;  
 
                             Global.user = LocalUser;
                         }
@@ -321,8 +314,8 @@ namespace Bussiness
                     else
                     {
                         LocalUser.CNNAME = Global.UserName;
-                        LocalUser.ISREM = ISREM ? 1 : 0;
-                        LocalUser.ISCURR =  1;
+                        LocalUser.ISREM = ISREM ? (int)MODEL.YesOrNoEnum.Yes : (int)MODEL.YesOrNoEnum.No;
+                        LocalUser.ISCURR = (int)MODEL.YesOrNoEnum.Yes;
                         LocalUser.BAK1 = Global.TOKEN;
                         LocalUser.EDITTIME = DateTime.Now;
                         ExecuteResult excResult=Callano_DbContext.User.Update(LocalUser);
@@ -387,7 +380,7 @@ namespace Bussiness
         /// <summary>
         /// 异步解锁
         /// </summary>
-        public void StartLockThd()
+        public void StartUnlockThd()
         {
             System.Threading.Thread Thd = new System.Threading.Thread(Unlock);
             Thd.Priority = System.Threading.ThreadPriority.Normal;
