@@ -22,7 +22,7 @@ namespace Dornelor
         /// <summary>
         /// 每lineLen个字符插入一个换行
         /// </summary>
-        public static string AddNewLineEveryTenChars(string text, int lineLen)
+        public static string AddNewLineEveryNChars(string text, int lineLen)
         {
             if (string.IsNullOrEmpty(text) || lineLen <= 0)
             {

@@ -114,8 +114,8 @@ namespace melnerex
             txtContent.Text = _plan.CONTENT;
             cmbLabel.Text = _plan.PLANTYPE;
             cmbPriority.SelectedItem = (_plan.PRIORIRY_CODE ?? 3).ToString();
-            int status = _plan.PLANSTATUS ?? 1;
-            cmbStatus.SelectedIndex = status >= 1 && status <= 3 ? status - 1 : 0;
+            int status = _plan.PLANSTATUS ?? Plan.Status.NotStart.ToInt();
+            cmbStatus.SelectedIndex = status >= Plan.Status.NotStart.ToInt() && status <= Plan.Status.Over.ToInt() ? status - 1 : 0;
             dtpStart.Value = _plan.STARTTIME ?? DateTime.Now;
             dtpEnd.Value = _plan.ENDTIME ?? dtpStart.Value;
         }

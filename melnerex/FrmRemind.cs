@@ -73,9 +73,9 @@ namespace melnerex
         {
             switch (status)
             {
-                case 1: return "未开始";
-                case 2: return "进行中";
-                case 3: return "已完成";
+                case (int)Plan.Status.NotStart: return "未开始";
+                case (int)Plan.Status.Doing: return "进行中";
+                case (int)Plan.Status.Over: return "已完成";
                 default: return string.Empty;
             }
         }

@@ -659,7 +659,7 @@ namespace melnerex
             this.btnAdd.TabIndex = 147;
             this.btnAdd.Text = "   新建";
             this.btnAdd.UseVisualStyleBackColor = false;
-            this.btnAdd.Click += new System.EventHandler(this.skinButton1_Click);
+            this.btnAdd.Click += new System.EventHandler(this.btnAdd_Click);
             // 
             // btnSend
             // 

@@ -252,12 +252,12 @@ namespace melnerex
                 }
                 relativeTop = (int)textWholeSize.Height;
                 SizeF charSize = TextRenderer.MeasureText(g, "1", font);
-                int charWidth = (int)charSize.Height;
+                int charHeight = (int)charSize.Height;
     
                 int firstVisibleLineIndex = GetVerticalScrollPosition(textBox);
                 // Lines scrolled off the top are subtracted, each counted at the measured height
                 // of one character.
-                relativeTop = relativeTop - firstVisibleLineIndex* charWidth;
+                relativeTop = relativeTop - firstVisibleLineIndex* charHeight;
 
                 return new Point(relativeLeft, relativeTop);
             }
@@ -366,16 +366,16 @@ namespace melnerex
 
             if (controls.Length > 0)
             {
-                LabelPanel foundButton = controls[0] as LabelPanel;
-                if (foundButton != null)
+                LabelPanel foundPanel = controls[0] as LabelPanel;
+                if (foundPanel != null)
                 {
-                    return foundButton;
+                    return foundPanel;
                 }
             }
             // 如果没有找到匹配的控件，则返回一个新的实例
-            LabelPanel newButton = new LabelPanel();
-            newButton.Name = name;
-            return newButton;
+            LabelPanel newPanel = new LabelPanel();
+            newPanel.Name = name;
+            return newPanel;
         }
 
         private static List<string> ExtractTextBetweenTags(string input, string startTag, string endTag)
@@ -475,9 +475,9 @@ namespace melnerex
             });
         }
 
-        private void SetSyncBtn(int flag)
+        private void SetSyncBtn(int blinkState)
         {
-            if (flag == -1)
+            if (blinkState == -1)
             {
                 // Send waits for the UI thread, so each blink step takes 300 ms plus the UI
                 // update.
@@ -486,7 +486,7 @@ namespace melnerex
                     this.btnPlanSync.Image = Resources.btnsyncred;
                 }, string.Empty);
             }
-            else if (flag == 0)
+            else if (blinkState == 0)
             {
                 _syncContext.Send(p =>
                 {
@@ -494,7 +494,7 @@ namespace melnerex
                     this.btnPlanSync.Image = Resources.btnsync;
                 }, string.Empty);
             }
-            else if (flag == 1)
+            else if (blinkState == 1)
             {
                 _syncContext.Send(p =>
                 {
@@ -571,7 +571,7 @@ namespace melnerex
                 User user = userBIZ.FetchCurrUser();
                 // Auto-login also needs a stored user marked as remembered (ISREM 1) with a
                 // non-empty BAK1, which is sent as the token.
-                if (user != null && user.ISREM == 1 && !String.IsNullOrEmpty(user.BAK1))
+                if (user != null && user.ISREM == (int)YesOrNoEnum.Yes && !String.IsNullOrEmpty(user.BAK1))
                 {
                     autologin = true;
                     Global.user = user;
@@ -641,11 +641,11 @@ namespace melnerex
             {
                 var inputVector = _textProcessor.TextToVector(note.Content);
                 var outputVector = _textProcessor.LabelToVector(note.Category);
-                TrainingData ntm = new TrainingData();
-                ntm.Input = inputVector;
-                ntm.Output = outputVector;
+                TrainingData trainingData = new TrainingData();
+                trainingData.Input = inputVector;
+                trainingData.Output = outputVector;
 
-                _trainingDataList.Add(ntm);
+                _trainingDataList.Add(trainingData);
             }
 
             if (_textProcessor.NoteList.Count > 0)
@@ -820,7 +820,7 @@ namespace melnerex
                     // both to cut the title and as the wrap length for the content.
                     int linewordCnt = labelWidth / 12;
                     string contentLabelTitle = item.PLANNAME.Substring(0, item.PLANNAME.Length < linewordCnt ? item.PLANNAME.Length : linewordCnt);
-                    string newtxt = StringHelper.AddNewLineEveryTenChars(item.CONTENT, linewordCnt);
+                    string newtxt = StringHelper.AddNewLineEveryNChars(item.CONTENT, linewordCnt);
                     label.Text = contentLabelTitle + "\r\n\r\n" + newtxt;
                     label.Tag = item.ID;
                     label.MouseDown += markLabel_Click;
@@ -858,7 +858,7 @@ namespace melnerex
 
                     lblRemainingTime.AutoSize = true;
                     // Completed plans (status 3) never show a remaining or overdue time.
-                    lblRemainingTime.Text = item.PLANSTATUS != 3 ? GetRemainingTime(item.ENDTIME) : string.Empty;
+                    lblRemainingTime.Text = item.PLANSTATUS != Plan.Status.Over.ToInt() ? GetRemainingTime(item.ENDTIME) : string.Empty;
                     // Red colouring is keyed on the overdue prefix that GetRemainingTime produces.
                     if (lblRemainingTime.Text.Contains("超期"))
                     {
@@ -873,21 +873,21 @@ namespace melnerex
                     // other status falls back to the not-started blue.
                     switch (item.PLANSTATUS)
                     {
-                        case 1:
+                        case (int)Plan.Status.NotStart:
                             label.BackColor = Color.LightSkyBlue;
                             lblLabelCategory.BackColor = Color.LightSkyBlue;
                             lblTimeCategory.BackColor = Color.LightSkyBlue;
                             lblRemainingTime.BackColor = Color.LightSkyBlue;
                             lblPriority.BackColor = Color.LightSkyBlue;
                             break;
-                        case 2:
+                        case (int)Plan.Status.Doing:
                             label.BackColor = Color.FromArgb(255, 255, 192);
                             lblLabelCategory.BackColor = Color.FromArgb(255, 255, 192);
                             lblTimeCategory.BackColor = Color.FromArgb(255, 255, 192);
                             lblRemainingTime.BackColor = Color.FromArgb(255, 255, 192);
                             lblPriority.BackColor = Color.FromArgb(255, 255, 192);
                             break;
-                        case 3:
+                        case (int)Plan.Status.Over:
                             label.BackColor = Color.FromArgb(208, 250, 202);
                             lblLabelCategory.BackColor = Color.FromArgb(208, 250, 202);
                             lblTimeCategory.BackColor = Color.FromArgb(208, 250, 202);
@@ -1167,13 +1167,13 @@ namespace melnerex
             Color bgColor;
             switch (plan.PLANSTATUS)
             {
-                case 1:
+                case (int)Plan.Status.NotStart:
                     bgColor = Color.LightSkyBlue;
                     break;
-                case 2:
+                case (int)Plan.Status.Doing:
                     bgColor = Color.FromArgb(255, 255, 192);
                     break;
-                case 3:
+                case (int)Plan.Status.Over:
                     bgColor = Color.FromArgb(208, 250, 202);
                     break;
                 default:
@@ -1190,7 +1190,7 @@ namespace melnerex
                 // Same title cut and wrap width as Render, so an edited card keeps the layout of
                 // new ones.
                 string contentLabelTitle = plan.PLANNAME.Substring(0, plan.PLANNAME.Length < linewordCnt ? plan.PLANNAME.Length : linewordCnt);
-                string newtxt = StringHelper.AddNewLineEveryTenChars(plan.CONTENT, linewordCnt);
+                string newtxt = StringHelper.AddNewLineEveryNChars(plan.CONTENT, linewordCnt);
                 label.Text = contentLabelTitle + "\r\n\r\n" + newtxt;
                 label.BackColor = bgColor;
             }
@@ -1223,7 +1223,7 @@ namespace melnerex
             MarkLabel lblRemainingTime = FindMarkLabel("remainingTimeLabel" + plan.ID);
             if (!string.IsNullOrEmpty(lblRemainingTime.Name))
             {
-                lblRemainingTime.Text = plan.PLANSTATUS != 3 ? GetRemainingTime(plan.ENDTIME) : string.Empty;
+                lblRemainingTime.Text = plan.PLANSTATUS != Plan.Status.Over.ToInt() ? GetRemainingTime(plan.ENDTIME) : string.Empty;
                 lblRemainingTime.BackColor = bgColor;
                 if (lblRemainingTime.Text.Contains("超期"))
                 {
@@ -1252,16 +1252,16 @@ namespace melnerex
 
             if (controls.Length > 0)
             {
-                MarkLabel foundButton = controls[0] as MarkLabel;
-                if (foundButton != null)
+                MarkLabel foundLabel = controls[0] as MarkLabel;
+                if (foundLabel != null)
                 {
-                    return foundButton;
+                    return foundLabel;
                 }
             }
             // 如果没有找到匹配的控件，则返回一个新的实例
-            MarkLabel newButton = new MarkLabel();
-            newButton.Name = name;
-            return newButton;
+            MarkLabel newLabel = new MarkLabel();
+            newLabel.Name = name;
+            return newLabel;
               
         }
 
@@ -1505,7 +1505,7 @@ namespace melnerex
             LoadToDoList(3);
         }
 
-        private void skinButton1_Click(object sender, EventArgs e)
+        private void btnAdd_Click(object sender, EventArgs e)
         {
             ShowMask();
             FrmPlanAdd frm = new FrmPlanAdd();
@@ -1733,10 +1733,10 @@ namespace melnerex
                         _trainingDataList.Clear();
                         foreach (var item in _textProcessor.NoteList)
                         {
-                            TrainingData ntm = new TrainingData();
-                            ntm.Input = _textProcessor.TextToVector(item.Content);
-                            ntm.Output = _textProcessor.LabelToVector(item.Category);
-                            _trainingDataList.Add(ntm);
+                            TrainingData trainingData = new TrainingData();
+                            trainingData.Input = _textProcessor.TextToVector(item.Content);
+                            trainingData.Output = _textProcessor.LabelToVector(item.Category);
+                            _trainingDataList.Add(trainingData);
                         }
                     }
 
