@@ -4,7 +4,6 @@ namespace Galritix.Mysql
 {
     using Dornelor;
     using System;
-    using System.Collections;
     using System.Collections.Generic;
     using System.Data;
     using System.Reflection;
