@@ -232,5 +232,15 @@ namespace Tests
         {
             return new MySqlConnectionStringBuilder(ConnectionString) { Database = "information_schema" }.ConnectionString;
         }
+
+        [Fact]
+        public void DoubleColumnThatCreateTableMakesReadsBackAsNullableDouble()
+        {
+            Logic<Plan> plans = PlanLogic();
+            Logic<Reading> readings = new Logic<Reading> { ConnectionString = plans.ConnectionString, DatabaseType = plans.DatabaseType };
+            readings.ExecuteSQLWithResult("drop table if exists Reading");
+            Assert.True(readings.CreateTable().Success);
+            Assert.Equal("double?", readings.GetTblFieldList(DbName, "Reading").Single(f => f.FieldName == "VALUE").FieldTypeName);
+        }
     }
 }

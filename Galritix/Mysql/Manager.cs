@@ -98,7 +98,7 @@ namespace Galritix.Mysql
                         fc.FieldTypeName = "long";
                         fc.FieldTypeName += "?";
                     }
-                    else if (ctypename.IndexOf("decimal") > -1)
+                    else if (ctypename.IndexOf("decimal") > -1 || ctypename.IndexOf("double") > -1)
                     {
                         fc.FieldTypeName = "double";
                         fc.FieldTypeName += "?";
