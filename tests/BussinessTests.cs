@@ -132,8 +132,10 @@ namespace Tests
             FormRecorder form = new FormRecorder();
             RemindBIZ remind = Biz.With(new RemindBIZ(), db, form);
             remind.PlanBIZ.Callano_DbContext = db;
-            // The first look, past the minute's zero second, reloads the cache of plans to do.
-            Global.IsUpdateCache = true;
+            // The cache of plans to do is loaded before the first look, with the reload flag down:
+            // the remind threads that the window tests leave running would reload it from their own database.
+            Global.IsUpdateCache = false;
+            Global.TodoPlanList = remind.PlanBIZ.FetchTodoList();
             remind.Start();
             Biz.WaitFor(() => form.Reminded.Count > 0, 5);
             Assert.Equal("本分钟", form.Reminded[0].PLANNAME);
